@@ -246,7 +246,7 @@ namespace MECore
     /// Get servicing list for method editing
     /// </summary>
     /// <returns></returns>
-    BindingList<ImportExport.BindingStep> GetStepBindingList();
+    BindingList<BindingStep> GetStepBindingList();
     /// <summary>
     /// Get step properties for editing step. Step 
     /// </summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using MECore;
+using MECore.Chart;
 
 namespace MECore
 {
@@ -13,5 +14,27 @@ namespace MECore
         /// Indicates if the underlying collection changed
         /// </summary>
         public event NotifyCollectionChangedEventHandler CollectionChanged;
+
+        public NotifyList()
+        {
+        }
+
+        /// <summary>
+        /// The lock is shared with whoever fills the list; readers lock on its Lock object.
+        /// </summary>
+        public NotifyList(UpdateLock updateLock)
+        {
+            UpdateLock = updateLock;
+        }
+
+        public UpdateLock UpdateLock { get; private set; }
+
+        /// <summary>
+        /// Tells the listeners that the list has been refilled.
+        /// </summary>
+        public void Notify()
+        {
+            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
     }
 }

@@ -6,7 +6,7 @@ namespace MECore.Chart
   /// Shared object to lock on; the lock object never changes, so every caller locks the same
   /// instance.
   /// </summary>
-  class UpdateLock
+  public class UpdateLock
   {
     readonly object _lock = new object();
     public object Lock { get { return _lock;} }

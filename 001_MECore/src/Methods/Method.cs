@@ -1749,32 +1749,30 @@ namespace MECore.Methods
 		}
 
 		/// <summary>
-		/// Interface Compatibility reason <see cref="MECore.ImportExport.IMethodMgmt"/> Returns a shallow copy of this method
+		/// Interface Compatibility reason <see cref="MECore.ImportExport.IMethodMgmt"/> Returns a deep copy of this method:
+		/// it is written and read back as in a file, so the copy shares no steps or chart lists with it.
 		/// </summary>
 		/// <param name="newName"> New name of Method.
 		/// The name is restricted to 100 Chars. Letters digits round brackets, underline, dash and dot are allowed.</param>
 		/// <returns></returns>
 		public IMethodMgmt DeepCopy(string newName)
 		{
-			var mt = this.MemberwiseClone() as Method;
-			mt.Name = newName;
-			var steps = _steps;
-			_steps = new List<Step>();
-			foreach (var step in steps)
+			Method mt;
+			Extension.Element("MaxHC").Value = MaxHeatingCoolingSlope.ToString();
+			using (Stream s = new MemoryStream())
 			{
-				if (MaxHeatingCoolingSlope == true)
-					AddVStepFastImport(mt, step.PlateauTemperature, step.PlateauTime, step.PIDNumber, step.LidTemp);
-				else
-					AddMStep(step.PlateauTemperature, step.PlateauTime, step.Slope, step.GoToNumber, step.LoopNumber);
+				using (XmlTextWriter xtw = new NoTypeXMLTextWriter(s, Encoding.UTF8))
+				{
+					serializer.Serialize(xtw, this);
+					xtw.Flush();
+					s.Position = 0;
+					mt = (Method)serializer.Deserialize(s);
+				}
 			}
-
-			_stepList.UpdateCharts();
-			OnChanged?.Invoke(this);
-			UpdatePostHeatingCharts();
-			ChartVSteps = _stepList.GetStepChartPoints()[0];
-			ChartRSteps = _stepList.GetStepChartPoints()[1];
-			ChartOSRSteps = _stepList.GetStepChartPoints()[2];
-			ChartLid = _stepList.GetStepChartPoints()[3];
+			mt.EditorMode = EditorMode;
+			mt.MaxHeatingCoolingSlope = MaxHeatingCoolingSlope;
+			mt.Initialize(new Limits(Variant, FluidQuantity, 99, 4, 115, 30));
+			mt.Name = newName;
 			return mt;
 		}
 

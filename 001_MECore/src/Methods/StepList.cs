@@ -388,15 +388,14 @@ namespace MECore.Methods
 						currentTotalLidTemperature += shapeTup.totalStepD;
 					}
 
-					// The lid series advances by the step's full duration, after the shape loop
-					// has already added the shape durations to the same total.
-					pointsLid.Add(new ChartPoint { Xvalue = currentTotalLidTemperature, Yvalue = _stepGraph[i].LidTemp });
+					// The shape loop has already advanced the total by the step's duration, so the
+					// lid segment spans the step that ends there.
+					pointsLid.Add(new ChartPoint { Xvalue = currentTotalLidTemperature - _stepGraph[i].GetDuration().TotalSeconds, Yvalue = _stepGraph[i].LidTemp });
 					pointsLid.Add(new ChartPoint
 					{
-						Xvalue = currentTotalLidTemperature + _stepGraph[i].GetDuration().TotalSeconds,
+						Xvalue = currentTotalLidTemperature,
 						Yvalue = _stepGraph[i].LidTemp
 					});
-					currentTotalLidTemperature += _stepGraph[i].GetDuration().TotalSeconds;
 				}
 
 				TimeSpan elapsed1 = sw.Elapsed;

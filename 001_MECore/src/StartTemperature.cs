@@ -1,0 +1,27 @@
+using System.ComponentModel;
+
+namespace MECore
+{
+    /// <summary>
+    /// Start block temperature of a method; Changed is raised only when the value really changes.
+    /// </summary>
+    public class StartTemperature
+    {
+        private double _temperature;
+
+        public event PropertyChangedEventHandler Changed;
+
+        public double Temperature
+        {
+            get { return _temperature; }
+            set
+            {
+                if (_temperature != value)
+                {
+                    _temperature = value;
+                    Changed?.Invoke(this, new PropertyChangedEventArgs(nameof(Temperature)));
+                }
+            }
+        }
+    }
+}
