@@ -152,6 +152,18 @@ namespace MECore
             return copy;
         }
 
+        public void RenameMethod(string methodSetID, string name, string newName)
+        {
+            CheckName(methodSets[methodSetID], newName);
+            methodSets[methodSetID].GetMethod(name).Name = newName;
+        }
+
+        public void RenamePreMethod(string methodSetID, string name, string newName)
+        {
+            CheckName(methodSets[methodSetID], newName);
+            methodSets[methodSetID].GetPreMethod(name).Name = newName;
+        }
+
         public void DeleteMethod(string methodSetID, string name)
         {
             var method = methodSets[methodSetID].GetMethod(name);

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 
 namespace MECore
@@ -18,8 +19,18 @@ namespace MECore
             {
                 if (_temperature != value)
                 {
+                    // A listener that refuses the value puts the former one back.
+                    var former = _temperature;
                     _temperature = value;
-                    Changed?.Invoke(this, new PropertyChangedEventArgs(nameof(Temperature)));
+                    try
+                    {
+                        Changed?.Invoke(this, new PropertyChangedEventArgs(nameof(Temperature)));
+                    }
+                    catch (Exception)
+                    {
+                        _temperature = former;
+                        throw;
+                    }
                 }
             }
         }

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using MECore;
+using MECore.Utility;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Globalization;

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using MECore;
+using MECore.Utility;
 
 namespace MethodEditor
 {

@@ -102,11 +102,11 @@ namespace MethodEditor
         {
 			switch ((Fluid)fluid)
 			{
-				// UNRECOGNISED, and any value with no case below, leaves whatever text was shown
-				// before. Call Clear first if the panel should go blank.
-				case Fluid.UNRECOGNISED:
+				// Any value with no case below leaves whatever text was shown before. Call Clear
+				// first if the panel should go blank.
+				default:
 					break;
-				case Fluid.FluidQuantity_5to9:
+				case Fluid.unspecified:
 					{
 						// All four texts share one RTF layout: a heading, a cooling table of four
 						// bands from 99°C down to 4°C, a one-row heating table for 4°C to 99°C,
@@ -163,7 +163,7 @@ namespace MethodEditor
 					}
 				// Same cooling rates as the 5 to 9 case, but heating is 4.4 K/s instead of 5.0
 				// K/s.
-				case Fluid.FluidQuantity_10to29:
+				case Fluid.ul10_29:
 					{
 						richTextBox.Rtf = @"{\rtf1\ansi\ansicpg1252\deff0\nouicompat\deflang1031{\fonttbl{\f0\fnil\fcharset0 Microsoft Sans Serif;}{\f1\fnil\fcharset2 Symbol;}}
 {\colortbl ;\red0\green0\blue0;}
@@ -211,7 +211,7 @@ namespace MethodEditor
 					}
 				// Cooling rates are lower in every band than for 10 to 29, for example 2.0 instead
 				// of 2.2 K/s from 99°C to 60°C. Heating stays at 4.4 K/s.
-				case Fluid.FluidQuantity_30to74:
+				case Fluid.ul30_74:
 					{
 						richTextBox.Rtf = @"{\rtf1\ansi\ansicpg1252\deff0\nouicompat\deflang1031{\fonttbl{\f0\fnil\fcharset0 Microsoft Sans Serif;}{\f1\fnil\fcharset2 Symbol;}}
 {\colortbl ;\red0\green0\blue0;}
@@ -259,7 +259,7 @@ namespace MethodEditor
 					}
 				// Lowest cooling rates of the four ranges, down to 0.18 K/s from 20°C to 4°C. At
 				// that rate the 16 K band takes about 89 s.
-				case Fluid.FluidQuantity_75to100:
+				case Fluid.ul75_100:
 					{
 						richTextBox.Rtf = @"{\rtf1\ansi\ansicpg1252\deff0\nouicompat\deflang1031{\fonttbl{\f0\fnil\fcharset0 Microsoft Sans Serif;}{\f1\fnil\fcharset2 Symbol;}}
 {\colortbl ;\red0\green0\blue0;}

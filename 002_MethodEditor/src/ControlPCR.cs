@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using MECore;
+using MECore.Utility;
 
 namespace MethodEditor
 {

@@ -1,0 +1,406 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using MECore;
+
+namespace MethodEditor
+{
+    /// <summary>
+    /// The main window: the tree of open method sets, the step editor or PCR control of the
+    /// selected item, its chart, its limits help and its metadata.
+    /// </summary>
+    internal partial class FormMain : Form
+    {
+        internal const string PREMETHODS = "PreMethods";
+        internal const string METHODS = "Methods";
+        internal const string PCRS = "PCRs";
+
+        private readonly Core core = new Core();
+        private readonly Dictionary<string, ControlEditor> editors = new Dictionary<string, ControlEditor>();
+        private readonly Dictionary<string, ControlExpertEditor> expertEditors = new Dictionary<string, ControlExpertEditor>();
+        private readonly ControlChart chart;
+        private readonly ControlHelp help;
+        private int methodSetCounter;
+
+        public FormMain()
+        {
+            InitializeComponent();
+            chart = new ControlChart(Icon) { Dock = DockStyle.Fill };
+            chart.EnterFullscreen += (sender, e) => { };
+            chart.ExitFullscreen += (sender, e) => splitContainerRight.Panel2.Controls.Add(chart);
+            chart.DurationChanged += (sender, e) => ShowDuration();
+            splitContainerRight.Panel2.Controls.Add(chart);
+            help = new ControlHelp { Dock = DockStyle.Right, Width = 225 };
+            splitContainerRight.Panel2.Controls.Add(help);
+            ReadMethodSeries();
+        }
+
+        internal Core Core
+        {
+            get { return core; }
+        }
+
+        internal TreeView Tree
+        {
+            get { return treeMethodSet; }
+        }
+
+        /// <summary>
+        /// The id of the set the selected node belongs to; null when nothing is selected.
+        /// </summary>
+        internal string SelectedMethodSet
+        {
+            get
+            {
+                var node = treeMethodSet.SelectedNode;
+                while (node?.Parent != null)
+                    node = node.Parent;
+                return node?.Name;
+            }
+        }
+
+        private string SelectedGroup
+        {
+            get { return treeMethodSet.SelectedNode?.Level == 2 ? treeMethodSet.SelectedNode.Parent.Name : null; }
+        }
+
+        #region method sets
+
+        internal string NewMethodSet()
+        {
+            var id = core.NewMethodSet();
+            AddMethodSetNode(id, "Method set " + ++methodSetCounter);
+            return id;
+        }
+
+        /// <summary>
+        /// Opens a method-set or SiLA parameter-set file; a refused file shows the core's message
+        /// and changes nothing.
+        /// </summary>
+        internal string OpenMethodSet(string path)
+        {
+            string id;
+            try
+            {
+                id = core.OpenMethodSet(File.ReadAllText(path));
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, "Open Method Set Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return null;
+            }
+            AddMethodSetNode(id, Path.GetFileNameWithoutExtension(path));
+            return id;
+        }
+
+        internal void SaveMethodSet(string path)
+        {
+            File.WriteAllText(path, core.ExportMethodSetXML(SelectedMethodSet));
+        }
+
+        private void AddMethodSetNode(string id, string text)
+        {
+            var setNode = treeMethodSet.Nodes.Add(id, text);
+            var preMethods = setNode.Nodes.Add(PREMETHODS, "Pre-methods");
+            var methods = setNode.Nodes.Add(METHODS, "Methods");
+            var pcrs = setNode.Nodes.Add(PCRS, "PCRs");
+            foreach (var name in core.GetPreMethodNames(id))
+                preMethods.Nodes.Add(name, name);
+            foreach (var name in core.GetMethodNames(id))
+                (IsPcr(core.GetMethod(id, name)) ? pcrs : methods).Nodes.Add(name, name);
+            setNode.ExpandAll();
+            treeMethodSet.SelectedNode = setNode;
+        }
+
+        private static bool IsPcr(IMethodMgmt method)
+        {
+            return method.Extension?.Element("PCR") != null;
+        }
+
+        #endregion
+
+        #region items
+
+        private string UniqueName(string id, string baseName)
+        {
+            var names = core.GetMethodNames(id).Concat(core.GetPreMethodNames(id)).ToList();
+            var name = baseName;
+            for (int i = 2; names.Contains(name); i++)
+                name = baseName + " " + i;
+            return name;
+        }
+
+        private void AddItemNode(string group, string name)
+        {
+            var groupNode = treeMethodSet.Nodes[SelectedMethodSet].Nodes[group];
+            var node = groupNode.Nodes.Add(name, name);
+            groupNode.Expand();
+            treeMethodSet.SelectedNode = node;
+        }
+
+        internal void AddPreMethod()
+        {
+            if (SelectedMethodSet == null)
+                return;
+            var name = UniqueName(SelectedMethodSet, "Pre-method");
+            core.AddPreMethod(SelectedMethodSet, name);
+            AddItemNode(PREMETHODS, name);
+        }
+
+        internal void AddMethod(bool maxSlope)
+        {
+            if (SelectedMethodSet == null)
+                return;
+            var name = UniqueName(SelectedMethodSet, "Method");
+            core.AddMethod(SelectedMethodSet, name, maxSlope);
+            AddItemNode(METHODS, name);
+        }
+
+        internal void CopyMethod()
+        {
+            var group = SelectedGroup;
+            if (group != METHODS && group != PCRS)
+                return;
+            var name = treeMethodSet.SelectedNode.Name;
+            var newName = UniqueName(SelectedMethodSet, name + " copy");
+            core.CopyMethod(SelectedMethodSet, name, newName);
+            AddItemNode(group, newName);
+        }
+
+        internal void DeleteItem()
+        {
+            var group = SelectedGroup;
+            if (group == null)
+                return;
+            var node = treeMethodSet.SelectedNode;
+            treeMethodSet.SelectedNode = node.Parent;
+            if (group == PREMETHODS)
+                core.DeletePreMethod(SelectedMethodSet, node.Name);
+            else
+                core.DeleteMethod(SelectedMethodSet, node.Name);
+            node.Remove();
+        }
+
+        #endregion
+
+        #region selection
+
+        private void TreeMethodSet_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            panelEditor.Controls.Clear();
+            propertyGrid.SelectedObject = null;
+            var group = SelectedGroup;
+            if (group == PREMETHODS)
+                ShowPreMethod(core.GetPreMethod(SelectedMethodSet, e.Node.Name));
+            else if (group == METHODS || group == PCRS)
+                ShowMethod(core.GetMethod(SelectedMethodSet, e.Node.Name));
+            else
+            {
+                chart.HideCharts();
+                ControlHelp.Clear();
+                ShowDuration();
+            }
+        }
+
+        private void ShowPreMethod(IPreMethodMgmt preMethod)
+        {
+            propertyGrid.SelectedObject = new PreMethodProperties(core, SelectedMethodSet, preMethod);
+            ControlHelp.Clear();
+            chart.InitializePreMethod(preMethod.ChartMount, preMethod.ChartMount2, preMethod.ChartLid, preMethod.ChartLid2);
+            chart.ShowPreMethodChart();
+            ShowDuration();
+        }
+
+        private void ShowMethod(IMethodMgmt method)
+        {
+            propertyGrid.SelectedObject = new MethodProperties(core, SelectedMethodSet, method);
+            ShowEditor(method);
+            chart.InitializeMethod(method.ChartVSteps, method.ChartMethodPost, method.ChartRSteps, method.ChartMethodPost,
+                method.ChartOSRSteps, method.ChartMethodPost, method.ChartLid, method.ChartLidPost, true, false);
+            chart.ShowMethodChart();
+            ControlHelp.SetFluidQuantity(method.FluidQuantity);
+            ShowDuration();
+        }
+
+        /// <summary>
+        /// Shows the set's step editor, or its read-only expert editor for an expert-mode method,
+        /// bound to the selected method. The grid is bound once it stands in the window.
+        /// </summary>
+        private void ShowEditor(IMethodMgmt method)
+        {
+            ControlEditor editor;
+            if (method.EditorMode == Mode.expert)
+            {
+                ControlExpertEditor expertEditor;
+                if (!expertEditors.TryGetValue(SelectedMethodSet, out expertEditor))
+                    expertEditors[SelectedMethodSet] = expertEditor = new ControlExpertEditor(core, treeMethodSet, SelectedMethodSet) { Dock = DockStyle.Fill };
+                editor = expertEditor;
+            }
+            else if (!editors.TryGetValue(SelectedMethodSet, out editor))
+                editors[SelectedMethodSet] = editor = new ControlEditor(core, treeMethodSet, SelectedMethodSet) { Dock = DockStyle.Fill };
+
+            panelEditor.Controls.Add(editor);
+            if (editor.Tag == null)
+            {
+                editor.InitDGV();
+                editor.Tag = true;
+            }
+            else
+                editor.UpdateDataSource();
+
+            if (method.EditorMode == Mode.expert)
+                editor.ExpertView();
+            else if (method.MaxHeatingCoolingSlope)
+                editor.MaxSlope();
+            else
+                editor.NormalSlope();
+        }
+
+        private void ShowDuration()
+        {
+            var group = SelectedGroup;
+            TimeSpan? duration = null;
+            if (group == PREMETHODS)
+                duration = core.GetPreMethod(SelectedMethodSet, treeMethodSet.SelectedNode.Name)?.PreMethodDuration;
+            else if (group != null)
+                duration = core.GetMethod(SelectedMethodSet, treeMethodSet.SelectedNode.Name)?.MethodDuration;
+            statusLabelDuration.Text = duration.HasValue ? "Duration: " + duration.Value.ToString(@"hh\:mm\:ss") : "";
+        }
+
+        private void PropertyGrid_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
+        {
+            var node = treeMethodSet.SelectedNode;
+            var name = (propertyGrid.SelectedObject as MethodProperties)?.Name ?? (propertyGrid.SelectedObject as PreMethodProperties)?.Name;
+            if (node != null && name != null && node.Name != name)
+            {
+                node.Name = name;
+                node.Text = name;
+            }
+            if (propertyGrid.SelectedObject is MethodProperties)
+                ControlHelp.SetFluidQuantity(((MethodProperties)propertyGrid.SelectedObject).FluidQuantity);
+            ShowDuration();
+        }
+
+        #endregion
+
+        #region view
+
+        private Control CurrentEditor
+        {
+            get { return panelEditor.Controls.Count > 0 ? panelEditor.Controls[0] : null; }
+        }
+
+        private void ReadMethodSeries()
+        {
+            bool lid, mount, target, real;
+            chart.GetMethodSeries(out lid, out mount, out target, out real);
+            menuItemLid.Checked = lid;
+            menuItemMount.Checked = mount;
+            menuItemTarget.Checked = target;
+            menuItemReal.Checked = real;
+        }
+
+        private void MenuItemSeries_Click(object sender, EventArgs e)
+        {
+            var item = (ToolStripMenuItem)sender;
+            item.Checked = !item.Checked;
+            chart.SetMethodSeries(menuItemLid.Checked, menuItemMount.Checked, menuItemTarget.Checked, menuItemReal.Checked);
+            ReadMethodSeries();
+        }
+
+        private void MenuItemLegend_Click(object sender, EventArgs e)
+        {
+            menuItemLegend.Checked = !menuItemLegend.Checked;
+            if (menuItemLegend.Checked)
+                chart.ShowMethodLegend();
+            else
+                chart.HideMethodLegend();
+        }
+
+        private void MenuItemColumns_Click(object sender, EventArgs e)
+        {
+            var editor = CurrentEditor as ControlEditor;
+            if (editor == null || editor is ControlExpertEditor)
+                return;
+            if (sender == menuItemNormalView)
+                editor.NormalView();
+            else if (sender == menuItemAdvancedView)
+                editor.AdvancedView();
+            else
+                editor.ExpertView();
+        }
+
+        #endregion
+
+        #region menu
+
+        private void MenuItemNew_Click(object sender, EventArgs e)
+        {
+            NewMethodSet();
+        }
+
+        private void MenuItemOpen_Click(object sender, EventArgs e)
+        {
+            using (var dialog = new OpenFileDialog { Filter = "Method sets (*.xml)|*.xml|All files (*.*)|*.*" })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    OpenMethodSet(dialog.FileName);
+            }
+        }
+
+        private void MenuItemSave_Click(object sender, EventArgs e)
+        {
+            if (SelectedMethodSet == null)
+                return;
+            using (var dialog = new SaveFileDialog { Filter = "Method sets (*.xml)|*.xml", FileName = treeMethodSet.Nodes[SelectedMethodSet].Text + ".xml" })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    SaveMethodSet(dialog.FileName);
+            }
+        }
+
+        private void MenuItemExport_Click(object sender, EventArgs e)
+        {
+            if (SelectedMethodSet == null)
+                return;
+            using (var form = new FormExportMethodSet(core, treeMethodSet.Nodes[SelectedMethodSet].Text, SelectedMethodSet))
+                form.ShowDialog(this);
+        }
+
+        private void MenuItemEdit_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                if (sender == menuItemAddPreMethod || sender == contextItemAddPreMethod)
+                    AddPreMethod();
+                else if (sender == menuItemAddMaxSlope || sender == contextItemAddMaxSlope)
+                    AddMethod(true);
+                else if (sender == menuItemAddOwnSlope || sender == contextItemAddOwnSlope)
+                    AddMethod(false);
+                else if (sender == menuItemCopy || sender == contextItemCopy)
+                    CopyMethod();
+                else if (sender == menuItemDelete || sender == contextItemDelete)
+                    DeleteItem();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, "Edit Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+        }
+
+        private void MenuItemExit_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        private void TreeMethodSet_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right)
+                treeMethodSet.SelectedNode = e.Node;
+        }
+
+        #endregion
+    }
+}
