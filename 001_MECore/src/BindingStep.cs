@@ -1,3 +1,4 @@
+using System.Linq;
 using MECore.Steps;
 
 namespace MECore
@@ -50,9 +51,13 @@ namespace MECore
             get { return _step != null && !_isExpert; }
         }
 
+        /// <summary>
+        /// The number of the step's first run in the method, as go-to numbers count: a cooling V
+        /// step split by temperature band runs as several steps.
+        /// </summary>
         public byte? Number
         {
-            get { return _step?.Number; }
+            get { return _step?.GetSteps().First().Number; }
         }
 
         public double? Slope

@@ -23,6 +23,7 @@ namespace MethodEditor
         private readonly ControlChart chart;
         private readonly ControlHelp help;
         private int methodSetCounter;
+        private Action<ControlEditor> columnsView = editor => editor.NormalView();
 
         public FormMain()
         {
@@ -252,10 +253,14 @@ namespace MethodEditor
 
             if (method.EditorMode == Mode.expert)
                 editor.ExpertView();
-            else if (method.MaxHeatingCoolingSlope)
-                editor.MaxSlope();
             else
-                editor.NormalSlope();
+            {
+                columnsView(editor);
+                if (method.MaxHeatingCoolingSlope)
+                    editor.MaxSlope();
+                else
+                    editor.NormalSlope();
+            }
         }
 
         private void ShowDuration()
@@ -321,15 +326,15 @@ namespace MethodEditor
 
         private void MenuItemColumns_Click(object sender, EventArgs e)
         {
-            var editor = CurrentEditor as ControlEditor;
-            if (editor == null || editor is ControlExpertEditor)
-                return;
             if (sender == menuItemNormalView)
-                editor.NormalView();
+                columnsView = editor => editor.NormalView();
             else if (sender == menuItemAdvancedView)
-                editor.AdvancedView();
+                columnsView = editor => editor.AdvancedView();
             else
-                editor.ExpertView();
+                columnsView = editor => editor.ExpertView();
+            var current = CurrentEditor as ControlEditor;
+            if (current != null && !(current is ControlExpertEditor))
+                columnsView(current);
         }
 
         #endregion

@@ -102,6 +102,8 @@ namespace MECore.Tests
             Assert.Equal(4, method.Steps.Count);
             Assert.Equal(new[] { 2.2, 1.4, 0.8 }, method.Steps.Skip(1).Select(s => s.Slope));
             Assert.Equal(new[] { 1, 2, 3, 4 }, method.Steps.Select(s => (int)s.Number));
+            // The editor's rows number each step by its first run.
+            Assert.Equal(new byte?[] { 1, 2 }, method.GetStepBindingList().Select(r => r.Number));
         }
 
         [Fact]
