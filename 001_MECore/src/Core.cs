@@ -122,7 +122,7 @@ namespace MECore
             method.DateTime = DateTime.Now;
             method.Variant = Variant.v96;
             method.FluidQuantity = Fluid.ul10_29;
-            method.StartBlockTemperature = START_BLOCK_TEMPERATURE;
+            method.StartTemperature.Temperature = START_BLOCK_TEMPERATURE;
             method.StartLidTemperature = START_LID_TEMPERATURE;
             methodSet.Methods.Add(method);
             return method;

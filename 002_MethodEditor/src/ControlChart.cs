@@ -1075,6 +1075,12 @@ namespace MethodEditor
 
             HitTestResult result = chartMethods.HitTest(e.X, e.Y);
 
+            // With editing on, a point of the mount curve is picked up to be dragged.
+            if (enableEdit && e.Button == MouseButtons.Left && result != null && result.Object is DataPoint && result.Series.Name == SERIES_V)
+            {
+                _dp = (DataPoint)result.Object;
+            }
+
             if (result != null && result.Object != null && 
                 result.Object is LegendItem)
             {
@@ -1140,6 +1146,12 @@ namespace MethodEditor
 
         private void ChartMethods_MouseMove(object sender, MouseEventArgs e)
         {
+            // The picked-up point follows the mouse up and down; MouseUp reports it.
+            if (_dp != null && e.Button == MouseButtons.Left)
+            {
+                _dp.YValues[0] = chartMethods.ChartAreas[0].AxisY.PixelPositionToValue(e.Y);
+                chartMethods.Invalidate();
+            }
         }
 
         /// <summary>

@@ -39,6 +39,7 @@ namespace MethodEditor
             this.menuItemAddPreMethod = new System.Windows.Forms.ToolStripMenuItem();
             this.menuItemAddMaxSlope = new System.Windows.Forms.ToolStripMenuItem();
             this.menuItemAddOwnSlope = new System.Windows.Forms.ToolStripMenuItem();
+            this.menuItemAddPcr = new System.Windows.Forms.ToolStripMenuItem();
             this.menuItemCopy = new System.Windows.Forms.ToolStripMenuItem();
             this.menuItemDelete = new System.Windows.Forms.ToolStripMenuItem();
             this.menuItemView = new System.Windows.Forms.ToolStripMenuItem();
@@ -53,6 +54,7 @@ namespace MethodEditor
             this.contextItemAddPreMethod = new System.Windows.Forms.ToolStripMenuItem();
             this.contextItemAddMaxSlope = new System.Windows.Forms.ToolStripMenuItem();
             this.contextItemAddOwnSlope = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextItemAddPcr = new System.Windows.Forms.ToolStripMenuItem();
             this.contextItemCopy = new System.Windows.Forms.ToolStripMenuItem();
             this.contextItemDelete = new System.Windows.Forms.ToolStripMenuItem();
             this.statusStrip = new System.Windows.Forms.StatusStrip();
@@ -127,7 +129,7 @@ namespace MethodEditor
             // menuItemEdit
             // 
             this.menuItemEdit.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.menuItemAddPreMethod, this.menuItemAddMaxSlope, this.menuItemAddOwnSlope, this.menuItemCopy, this.menuItemDelete});
+            this.menuItemAddPreMethod, this.menuItemAddMaxSlope, this.menuItemAddOwnSlope, this.menuItemAddPcr, this.menuItemCopy, this.menuItemDelete});
             this.menuItemEdit.Name = "menuItemEdit";
             this.menuItemEdit.Text = "&Edit";
             // 
@@ -148,6 +150,12 @@ namespace MethodEditor
             this.menuItemAddOwnSlope.Name = "menuItemAddOwnSlope";
             this.menuItemAddOwnSlope.Text = "Add method with &own slopes";
             this.menuItemAddOwnSlope.Click += new System.EventHandler(this.MenuItemEdit_Click);
+            // 
+            // menuItemAddPcr
+            // 
+            this.menuItemAddPcr.Name = "menuItemAddPcr";
+            this.menuItemAddPcr.Text = "Add P&CR";
+            this.menuItemAddPcr.Click += new System.EventHandler(this.MenuItemEdit_Click);
             // 
             // menuItemCopy
             // 
@@ -234,6 +242,12 @@ namespace MethodEditor
             this.contextItemAddOwnSlope.Text = "Add method with own slopes";
             this.contextItemAddOwnSlope.Click += new System.EventHandler(this.MenuItemEdit_Click);
             // 
+            // contextItemAddPcr
+            // 
+            this.contextItemAddPcr.Name = "contextItemAddPcr";
+            this.contextItemAddPcr.Text = "Add PCR";
+            this.contextItemAddPcr.Click += new System.EventHandler(this.MenuItemEdit_Click);
+            // 
             // contextItemCopy
             // 
             this.contextItemCopy.Name = "contextItemCopy";
@@ -284,7 +298,7 @@ namespace MethodEditor
             // contextMenuTree
             // 
             this.contextMenuTree.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.contextItemAddPreMethod, this.contextItemAddMaxSlope, this.contextItemAddOwnSlope, this.contextItemCopy, this.contextItemDelete});
+            this.contextItemAddPreMethod, this.contextItemAddMaxSlope, this.contextItemAddOwnSlope, this.contextItemAddPcr, this.contextItemCopy, this.contextItemDelete});
             this.contextMenuTree.Name = "contextMenuTree";
             // 
             // propertyGrid
@@ -352,6 +366,7 @@ namespace MethodEditor
         private System.Windows.Forms.ToolStripMenuItem menuItemAddPreMethod;
         private System.Windows.Forms.ToolStripMenuItem menuItemAddMaxSlope;
         private System.Windows.Forms.ToolStripMenuItem menuItemAddOwnSlope;
+        private System.Windows.Forms.ToolStripMenuItem menuItemAddPcr;
         private System.Windows.Forms.ToolStripMenuItem menuItemCopy;
         private System.Windows.Forms.ToolStripMenuItem menuItemDelete;
         private System.Windows.Forms.ToolStripMenuItem menuItemView;
@@ -366,6 +381,7 @@ namespace MethodEditor
         private System.Windows.Forms.ToolStripMenuItem contextItemAddPreMethod;
         private System.Windows.Forms.ToolStripMenuItem contextItemAddMaxSlope;
         private System.Windows.Forms.ToolStripMenuItem contextItemAddOwnSlope;
+        private System.Windows.Forms.ToolStripMenuItem contextItemAddPcr;
         private System.Windows.Forms.ToolStripMenuItem contextItemCopy;
         private System.Windows.Forms.ToolStripMenuItem contextItemDelete;
         private System.Windows.Forms.StatusStrip statusStrip;

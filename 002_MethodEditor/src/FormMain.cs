@@ -22,6 +22,7 @@ namespace MethodEditor
         private readonly Dictionary<string, ControlExpertEditor> expertEditors = new Dictionary<string, ControlExpertEditor>();
         private readonly ControlChart chart;
         private readonly ControlHelp help;
+        private readonly ControlPCR controlPcr = new ControlPCR { Dock = DockStyle.Fill };
         private int methodSetCounter;
         private Action<ControlEditor> columnsView = editor => editor.NormalView();
 
@@ -32,6 +33,8 @@ namespace MethodEditor
             chart.EnterFullscreen += (sender, e) => { };
             chart.ExitFullscreen += (sender, e) => splitContainerRight.Panel2.Controls.Add(chart);
             chart.DurationChanged += (sender, e) => ShowDuration();
+            chart.DataPointMoved += Chart_DataPointMoved;
+            controlPcr.ValuesChanged += ControlPcr_ValuesChanged;
             splitContainerRight.Panel2.Controls.Add(chart);
             help = new ControlHelp { Dock = DockStyle.Right, Width = 225 };
             splitContainerRight.Panel2.Controls.Add(help);
@@ -110,14 +113,9 @@ namespace MethodEditor
             foreach (var name in core.GetPreMethodNames(id))
                 preMethods.Nodes.Add(name, name);
             foreach (var name in core.GetMethodNames(id))
-                (IsPcr(core.GetMethod(id, name)) ? pcrs : methods).Nodes.Add(name, name);
+                (PcrMethod.IsPcr(core.GetMethod(id, name)) ? pcrs : methods).Nodes.Add(name, name);
             setNode.ExpandAll();
             treeMethodSet.SelectedNode = setNode;
-        }
-
-        private static bool IsPcr(IMethodMgmt method)
-        {
-            return method.Extension?.Element("PCR") != null;
         }
 
         #endregion
@@ -159,6 +157,18 @@ namespace MethodEditor
             AddItemNode(METHODS, name);
         }
 
+        /// <summary>
+        /// Adds a PCR made from the PCR control's default values.
+        /// </summary>
+        internal void AddPcr()
+        {
+            if (SelectedMethodSet == null)
+                return;
+            var name = UniqueName(SelectedMethodSet, "PCR");
+            PcrMethod.Build(core.AddMethod(SelectedMethodSet, name, true), controlPcr.GetDefaultPcr());
+            AddItemNode(PCRS, name);
+        }
+
         internal void CopyMethod()
         {
             var group = SelectedGroup;
@@ -195,8 +205,10 @@ namespace MethodEditor
             var group = SelectedGroup;
             if (group == PREMETHODS)
                 ShowPreMethod(core.GetPreMethod(SelectedMethodSet, e.Node.Name));
-            else if (group == METHODS || group == PCRS)
+            else if (group == METHODS)
                 ShowMethod(core.GetMethod(SelectedMethodSet, e.Node.Name));
+            else if (group == PCRS)
+                ShowPcr(core.GetMethod(SelectedMethodSet, e.Node.Name));
             else
             {
                 chart.HideCharts();
@@ -218,11 +230,72 @@ namespace MethodEditor
         {
             propertyGrid.SelectedObject = new MethodProperties(core, SelectedMethodSet, method);
             ShowEditor(method);
-            chart.InitializeMethod(method.ChartVSteps, method.ChartMethodPost, method.ChartRSteps, method.ChartMethodPost,
-                method.ChartOSRSteps, method.ChartMethodPost, method.ChartLid, method.ChartLidPost, true, false);
-            chart.ShowMethodChart();
+            ShowMethodChart(method, false);
             ControlHelp.SetFluidQuantity(method.FluidQuantity);
             ShowDuration();
+        }
+
+        /// <summary>
+        /// A PCR is edited in the PCR control; its chart has no annotations, and the points of its
+        /// mount curve can be dragged. A PCR read from a file gets its stage tags back.
+        /// </summary>
+        private void ShowPcr(IMethodMgmt method)
+        {
+            propertyGrid.SelectedObject = new MethodProperties(core, SelectedMethodSet, method);
+            var pcr = PcrMethod.Read(method);
+            if (method.ChartVSteps.Count > 1 && method.ChartVSteps[1].Tag == null)
+                PcrMethod.Build(method, pcr);
+            controlPcr.SetPcr(pcr);
+            panelEditor.Controls.Add(controlPcr);
+            ShowMethodChart(method, true);
+            ControlHelp.SetFluidQuantity(method.FluidQuantity);
+            ShowDuration();
+        }
+
+        private void ShowMethodChart(IMethodMgmt method, bool pcr)
+        {
+            chart.InitializeMethod(method.ChartVSteps, method.ChartMethodPost, method.ChartRSteps, method.ChartMethodPost,
+                method.ChartOSRSteps, method.ChartMethodPost, method.ChartLid, method.ChartLidPost, !pcr, pcr);
+            chart.ShowMethodChart();
+        }
+
+        /// <summary>
+        /// Rebuilds the selected PCR from the PCR control; a value the core refuses leaves the
+        /// method as it was and is answered false.
+        /// </summary>
+        private bool ControlPcr_ValuesChanged(object sender, EventArgs e)
+        {
+            if (SelectedGroup != PCRS)
+                return true;
+            var method = core.GetMethod(SelectedMethodSet, treeMethodSet.SelectedNode.Name);
+            var former = PcrMethod.Read(method);
+            try
+            {
+                PcrMethod.Build(method, controlPcr.GetPcr());
+                return true;
+            }
+            catch (Exception)
+            {
+                PcrMethod.Build(method, former);
+                return false;
+            }
+            finally
+            {
+                ShowDuration();
+            }
+        }
+
+        /// <summary>
+        /// A dragged point of a PCR's chart sets the temperature of its stage.
+        /// </summary>
+        private void Chart_DataPointMoved(object sender, DataPointMovedEventArgs e)
+        {
+            var stage = (e.Tag ?? "").Split(',').Select(p => p.Split('='))
+                .Where(p => p.Length == 2 && p[0].Trim() == "StepTag").Select(p => p[1].Trim()).FirstOrDefault();
+            if (SelectedGroup != PCRS || stage == null)
+                return;
+            controlPcr.ChangeTemperature(stage, e.YValue);
+            ShowMethodChart(core.GetMethod(SelectedMethodSet, treeMethodSet.SelectedNode.Name), true);
         }
 
         /// <summary>
@@ -384,6 +457,8 @@ namespace MethodEditor
                     AddMethod(true);
                 else if (sender == menuItemAddOwnSlope || sender == contextItemAddOwnSlope)
                     AddMethod(false);
+                else if (sender == menuItemAddPcr || sender == contextItemAddPcr)
+                    AddPcr();
                 else if (sender == menuItemCopy || sender == contextItemCopy)
                     CopyMethod();
                 else if (sender == menuItemDelete || sender == contextItemDelete)

@@ -1781,6 +1781,8 @@ namespace MECore.Methods
 			try
 			{
 				((IStep)_steps[idx]).Tag = value;
+				// The chart points carry the tags, so they are built again.
+				_stepList.UpdateCharts();
 			}
 			catch (ArgumentOutOfRangeException)
 			{ }
