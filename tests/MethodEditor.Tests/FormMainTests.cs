@@ -17,79 +17,60 @@ namespace MethodEditor.Tests
         [Fact]
         public void SelectedMethodShowsItsStepsInTheEditorGrid()
         {
-            Ui.Run(() =>
+            Ui.WithMainWindow((form, id) =>
             {
-                using (var form = new FormMain())
-                {
-                    form.Show();
-                    var dialogs = Ui.CollectDialogs(form);
-                    var id = form.NewMethodSet();
-                    form.AddMethod(true);
-                    var method = form.Core.GetMethod(id, "Method");
-                    method.AddVStep(95, 30, 0, 0);
-                    method.AddVStep(60, 30, 0, 0);
-                    form.Tree.SelectedNode = form.Tree.Nodes[id];
-                    form.Tree.SelectedNode = form.Tree.Nodes[id].Nodes[FormMain.METHODS].Nodes["Method"];
+                form.AddMethod(true);
+                var method = form.Core.GetMethod(id, "Method");
+                method.AddVStep(95, 30, 0, 0);
+                method.AddVStep(60, 30, 0, 0);
+                form.Tree.SelectedNode = form.Tree.Nodes[id];
+                form.Tree.SelectedNode = form.Tree.Nodes[id].Nodes[FormMain.METHODS].Nodes["Method"];
 
-                    var editor = Find<Panel>(form, "panelEditor").Controls.OfType<ControlEditor>().Single();
-                    var dgv = Ui.Field<DataGridView>(editor, "dgv");
-                    Assert.Equal(new object[] { 95.0, 60.0 }, Enumerable.Range(0, 2).Select(i => dgv[dgv.Columns["PlateauTemperature"].Index, i].Value));
-                    Assert.True(dgv.Columns["Slope"].ReadOnly);
-                    Assert.Equal("Duration: " + method.MethodDuration.ToString(@"hh\:mm\:ss"), Ui.Field<ToolStripStatusLabel>(form, "statusLabelDuration").Text);
-                    Assert.Empty(dialogs);
-                }
+                var editor = Find<Panel>(form, "panelEditor").Controls.OfType<ControlEditor>().Single();
+                var dgv = Ui.Field<DataGridView>(editor, "dgv");
+                Assert.Equal(new object[] { 95.0, 60.0 }, Enumerable.Range(0, 2).Select(i => dgv[dgv.Columns["PlateauTemperature"].Index, i].Value));
+                Assert.True(dgv.Columns["Slope"].ReadOnly);
+                Assert.Equal("Duration: " + method.MethodDuration.ToString(@"hh\:mm\:ss"), Ui.Field<ToolStripStatusLabel>(form, "statusLabelDuration").Text);
             });
         }
 
         [Fact]
         public void SaveAndOpenAgain()
         {
-            Ui.Run(() =>
+            Ui.WithMainWindow((form, id) =>
             {
-                using (var form = new FormMain())
-                {
-                    form.Show();
-                    var dialogs = Ui.CollectDialogs(form);
-                    var id = form.NewMethodSet();
-                    form.AddPreMethod();
-                    form.AddMethod(false);
-                    form.Core.GetMethod(id, "Method").AddMStep(40, 10, 1, 0, 0);
-                    form.CopyMethod();
-                    var path = Path.GetTempFileName();
-                    form.SaveMethodSet(path);
+                form.AddPreMethod();
+                form.AddMethod(false);
+                form.Core.GetMethod(id, "Method").AddMStep(40, 10, 1, 0, 0);
+                form.CopyMethod();
+                var path = Path.GetTempFileName();
+                form.SaveMethodSet(path);
 
-                    var opened = form.OpenMethodSet(path);
-                    var set = form.Tree.Nodes[opened];
-                    Assert.Equal(new[] { "Pre-method" }, set.Nodes[FormMain.PREMETHODS].Nodes.Cast<TreeNode>().Select(n => n.Name));
-                    Assert.Equal(new[] { "Method", "Method copy" }, set.Nodes[FormMain.METHODS].Nodes.Cast<TreeNode>().Select(n => n.Name));
-                    Assert.Equal(1, form.Core.GetMethod(opened, "Method copy").TotalStepsCount);
-                    Assert.Empty(dialogs);
-                    File.Delete(path);
-                }
+                var opened = form.OpenMethodSet(path);
+                var set = form.Tree.Nodes[opened];
+                Assert.Equal(new[] { "Pre-method" }, set.Nodes[FormMain.PREMETHODS].Nodes.Cast<TreeNode>().Select(n => n.Name));
+                Assert.Equal(new[] { "Method", "Method copy" }, set.Nodes[FormMain.METHODS].Nodes.Cast<TreeNode>().Select(n => n.Name));
+                Assert.Equal(1, form.Core.GetMethod(opened, "Method copy").TotalStepsCount);
+                File.Delete(path);
             });
         }
 
         [Fact]
         public void ExportDialogListsTheSetsItems()
         {
-            Ui.Run(() =>
+            Ui.WithMainWindow((form, id) =>
             {
-                using (var form = new FormMain())
+                form.AddPreMethod();
+                form.AddMethod(true);
+                form.Core.GetMethod(id, "Method").AddVStep(95, 30, 0, 0);
+                form.AddMethod(true);
+                using (var export = new FormExportMethodSet(form.Core, "Set", id))
                 {
-                    form.Show();
-                    var id = form.NewMethodSet();
-                    form.AddPreMethod();
-                    form.AddMethod(true);
-                    form.Core.GetMethod(id, "Method").AddVStep(95, 30, 0, 0);
-                    form.AddMethod(true);
-                    using (var export = new FormExportMethodSet(form.Core, "Set", id))
-                    {
-                        export.Show();
-                        Assert.Equal(new object[] { "Pre-method" }, Ui.Field<CheckedListBox>(export, "checkedListBoxPreMethods").Items.Cast<object>());
-                        // The method without steps is not exportable and raises the warning.
-                        Assert.Equal(new object[] { "Method" }, Ui.Field<CheckedListBox>(export, "checkedListBoxMethods").Items.Cast<object>());
-                        Assert.True(Ui.Field<Button>(export, "btWarningZero").Visible);
-                    }
+                    export.Show();
+                    Assert.Equal(new object[] { "Pre-method" }, Ui.Field<CheckedListBox>(export, "checkedListBoxPreMethods").Items.Cast<object>());
+                    // The method without steps is not exportable and raises the warning.
+                    Assert.Equal(new object[] { "Method" }, Ui.Field<CheckedListBox>(export, "checkedListBoxMethods").Items.Cast<object>());
+                    Assert.True(Ui.Field<Button>(export, "btWarningZero").Visible);
                 }
             });
         }
@@ -97,19 +78,14 @@ namespace MethodEditor.Tests
         [Fact]
         public void SelectedPreMethodShowsItsDuration()
         {
-            Ui.Run(() =>
+            Ui.WithMainWindow((form, id) =>
             {
-                using (var form = new FormMain())
-                {
-                    form.Show();
-                    var id = form.NewMethodSet();
-                    form.AddPreMethod();
-                    var preMethod = form.Core.GetPreMethod(id, "Pre-method");
-                    Assert.Equal("Duration: " + preMethod.PreMethodDuration.ToString(@"hh\:mm\:ss"), Ui.Field<ToolStripStatusLabel>(form, "statusLabelDuration").Text);
-                    Assert.Empty(Find<Panel>(form, "panelEditor").Controls);
-                    form.Tree.SelectedNode = form.Tree.Nodes[id];
-                    Assert.Equal("", Ui.Field<ToolStripStatusLabel>(form, "statusLabelDuration").Text);
-                }
+                form.AddPreMethod();
+                var preMethod = form.Core.GetPreMethod(id, "Pre-method");
+                Assert.Equal("Duration: " + preMethod.PreMethodDuration.ToString(@"hh\:mm\:ss"), Ui.Field<ToolStripStatusLabel>(form, "statusLabelDuration").Text);
+                Assert.Empty(Find<Panel>(form, "panelEditor").Controls);
+                form.Tree.SelectedNode = form.Tree.Nodes[id];
+                Assert.Equal("", Ui.Field<ToolStripStatusLabel>(form, "statusLabelDuration").Text);
             });
         }
 

@@ -68,63 +68,49 @@ namespace MethodEditor.Tests
         [Fact]
         public void RefusedValueLeavesThePcrAsItWas()
         {
-            Ui.Run(() =>
+            Ui.WithMainWindow((form, id) =>
             {
-                using (var form = new FormMain())
-                {
-                    form.Show();
-                    var dialogs = Ui.CollectDialogs(form);
-                    var id = form.NewMethodSet();
-                    form.AddPcr();
-                    var method = form.Core.GetMethod(id, "PCR");
-                    var duration = method.MethodDuration;
-                    var control = Ui.Field<ControlPCR>(form, "controlPcr");
-                    // 16 hours of denaturation make the method too long; the control takes the refusal
-                    // as its answer and puts the former value back.
-                    var denaturationDuration = Ui.Field<NumericUpDown>(control, "numericUpDownDD");
-                    var former = denaturationDuration.Value;
-                    denaturationDuration.Value = 57600;
+                form.AddPcr();
+                var method = form.Core.GetMethod(id, "PCR");
+                var duration = method.MethodDuration;
+                var control = Ui.Field<ControlPCR>(form, "controlPcr");
+                // 16 hours of denaturation make the method too long; the control takes the refusal
+                // as its answer and puts the former value back.
+                var denaturationDuration = Ui.Field<NumericUpDown>(control, "numericUpDownDD");
+                var former = denaturationDuration.Value;
+                denaturationDuration.Value = 57600;
 
-                    Assert.Equal(former, denaturationDuration.Value);
-                    Assert.Equal(former, PcrMethod.Read(method).denaturationDuration);
-                    Assert.Equal(duration, method.MethodDuration);
-                    Assert.Empty(dialogs);
-                }
+                Assert.Equal(former, denaturationDuration.Value);
+                Assert.Equal(former, PcrMethod.Read(method).denaturationDuration);
+                Assert.Equal(duration, method.MethodDuration);
             });
         }
     
         [Fact]
         public void PcrSurvivesSaveAndOpen()
         {
-            Ui.Run(() =>
+            Ui.WithMainWindow((form, id) =>
             {
-                using (var form = new FormMain())
-                {
-                    form.Show();
-                    var dialogs = Ui.CollectDialogs(form);
-                    var id = form.NewMethodSet();
-                    form.AddPcr();
-                    var pcr = form.Core.GetMethod(id, "PCR");
-                    PcrMethod.Build(pcr, NewPcr(false, 5));
-                    var path = Path.GetTempFileName();
-                    form.SaveMethodSet(path);
+                form.AddPcr();
+                var pcr = form.Core.GetMethod(id, "PCR");
+                PcrMethod.Build(pcr, NewPcr(false, 5));
+                var path = Path.GetTempFileName();
+                form.SaveMethodSet(path);
 
-                    var opened = form.OpenMethodSet(path);
-                    File.Delete(path);
-                    var node = form.Tree.Nodes[opened].Nodes[FormMain.PCRS].Nodes["PCR"];
-                    form.Tree.SelectedNode = node;
-                    var read = Ui.Field<ControlPCR>(form, "controlPcr").GetPcr();
-                    Assert.Equal(5, read.cycles);
-                    Assert.Null(read.annealing);
-                    var reopened = form.Core.GetMethod(opened, "PCR");
-                    Assert.Equal(pcr.MethodDuration, reopened.MethodDuration);
-                    Assert.Equal(Run(pcr), Run(reopened));
-                    using (var export = new FormExportMethodSet(form.Core, "Set", opened))
-                    {
-                        export.Show();
-                        Assert.Equal(new object[] { "PCR" }, Ui.Field<CheckedListBox>(export, "checkedListBoxPCR").Items.Cast<object>());
-                    }
-                    Assert.Empty(dialogs);
+                var opened = form.OpenMethodSet(path);
+                File.Delete(path);
+                var node = form.Tree.Nodes[opened].Nodes[FormMain.PCRS].Nodes["PCR"];
+                form.Tree.SelectedNode = node;
+                var read = Ui.Field<ControlPCR>(form, "controlPcr").GetPcr();
+                Assert.Equal(5, read.cycles);
+                Assert.Null(read.annealing);
+                var reopened = form.Core.GetMethod(opened, "PCR");
+                Assert.Equal(pcr.MethodDuration, reopened.MethodDuration);
+                Assert.Equal(Run(pcr), Run(reopened));
+                using (var export = new FormExportMethodSet(form.Core, "Set", opened))
+                {
+                    export.Show();
+                    Assert.Equal(new object[] { "PCR" }, Ui.Field<CheckedListBox>(export, "checkedListBoxPCR").Items.Cast<object>());
                 }
             });
         }
@@ -132,36 +118,29 @@ namespace MethodEditor.Tests
         [Fact]
         public void DraggedPointChangesItsStagesTemperature()
         {
-            Ui.Run(() =>
+            Ui.WithMainWindow((form, id) =>
             {
-                using (var form = new FormMain())
-                {
-                    form.Show();
-                    var dialogs = Ui.CollectDialogs(form);
-                    var id = form.NewMethodSet();
-                    form.AddPcr();
-                    Application.DoEvents();
-                    var control = Ui.Field<ControlChart>(form, "chart");
-                    var chart = Ui.Field<Chart>(control, "chartMethods");
+                form.AddPcr();
+                Application.DoEvents();
+                var control = Ui.Field<ControlChart>(form, "chart");
+                var chart = Ui.Field<Chart>(control, "chartMethods");
 
-                    // The pixel of an annealing point, and one at 60 °C below or above it.
-                    var point = (from x in Enumerable.Range(0, chart.Width / 3).Select(i => i * 3)
-                                 from y in Enumerable.Range(0, chart.Height / 3).Select(i => i * 3)
-                                 let hit = chart.HitTest(x, y)
-                                 where (hit.Object as DataPoint)?.CustomProperties == "StepTag=A"
-                                 select new { x, y }).First();
-                    var target = Enumerable.Range(0, chart.Height).OrderBy(y => Math.Abs(chart.ChartAreas[0].AxisY.PixelPositionToValue(y) - 60)).First();
-                    var expected = Math.Round(chart.ChartAreas[0].AxisY.PixelPositionToValue(target));
+                // The pixel of an annealing point, and one at 60 °C below or above it.
+                var point = (from x in Enumerable.Range(0, chart.Width / 3).Select(i => i * 3)
+                             from y in Enumerable.Range(0, chart.Height / 3).Select(i => i * 3)
+                             let hit = chart.HitTest(x, y)
+                             where (hit.Object as DataPoint)?.CustomProperties == "StepTag=A"
+                             select new { x, y }).First();
+                var target = Enumerable.Range(0, chart.Height).OrderBy(y => Math.Abs(chart.ChartAreas[0].AxisY.PixelPositionToValue(y) - 60)).First();
+                var expected = Math.Round(chart.ChartAreas[0].AxisY.PixelPositionToValue(target));
 
-                    foreach (var step in new[] { "ChartMethods_MouseDown", "ChartMethods_MouseMove", "ChartMethods_MouseUp" })
-                        typeof(ControlChart).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance)
-                            .Invoke(control, new object[] { chart, new MouseEventArgs(MouseButtons.Left, 1, point.x, step.EndsWith("Down") ? point.y : target, 0) });
+                foreach (var step in new[] { "ChartMethods_MouseDown", "ChartMethods_MouseMove", "ChartMethods_MouseUp" })
+                    typeof(ControlChart).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(control, new object[] { chart, new MouseEventArgs(MouseButtons.Left, 1, point.x, step.EndsWith("Down") ? point.y : target, 0) });
 
-                    var pcr = PcrMethod.Read(form.Core.GetMethod(id, "PCR"));
-                    Assert.Equal((decimal)expected, pcr.annealing);
-                    Assert.Equal(95, pcr.denaturation);
-                    Assert.Empty(dialogs);
-                }
+                var pcr = PcrMethod.Read(form.Core.GetMethod(id, "PCR"));
+                Assert.Equal((decimal)expected, pcr.annealing);
+                Assert.Equal(95, pcr.denaturation);
             });
         }
     }

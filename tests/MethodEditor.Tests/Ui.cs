@@ -30,6 +30,23 @@ namespace MethodEditor.Tests
         }
 
         /// <summary>
+        /// Runs a test on the program's main window with a new method set; no dialog may open.
+        /// </summary>
+        public static void WithMainWindow(Action<FormMain, string> test)
+        {
+            Run(() =>
+            {
+                using (var form = new FormMain())
+                {
+                    form.Show();
+                    var dialogs = CollectDialogs(form);
+                    test(form, form.NewMethodSet());
+                    Assert.Empty(dialogs);
+                }
+            });
+        }
+
+        /// <summary>
         /// Closes every dialog that opens while the test runs and collects its texts, so a message
         /// box fails the test instead of waiting for a click.
         /// </summary>
