@@ -31,7 +31,11 @@ namespace MethodEditor
             InitializeComponent();
             chart = new ControlChart(Icon) { Dock = DockStyle.Fill };
             chart.EnterFullscreen += (sender, e) => { };
-            chart.ExitFullscreen += (sender, e) => splitContainerRight.Panel2.Controls.Add(chart);
+            chart.ExitFullscreen += (sender, e) =>
+            {
+                splitContainerRight.Panel2.Controls.Add(chart);
+                chart.BringToFront();
+            };
             chart.DurationChanged += (sender, e) => ShowDuration();
             chart.DataPointMoved += Chart_DataPointMoved;
             controlPcr.ValuesChanged += ControlPcr_ValuesChanged;
