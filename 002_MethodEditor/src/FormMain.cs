@@ -21,7 +21,6 @@ namespace MethodEditor
         private readonly Dictionary<string, ControlEditor> editors = new Dictionary<string, ControlEditor>();
         private readonly Dictionary<string, ControlExpertEditor> expertEditors = new Dictionary<string, ControlExpertEditor>();
         private readonly ControlChart chart;
-        private readonly ControlHelp help;
         private readonly ControlPCR controlPcr = new ControlPCR { Dock = DockStyle.Fill };
         private int methodSetCounter;
         private Action<ControlEditor> columnsView = editor => editor.NormalView();
@@ -40,8 +39,7 @@ namespace MethodEditor
             chart.DataPointMoved += Chart_DataPointMoved;
             controlPcr.ValuesChanged += ControlPcr_ValuesChanged;
             splitContainerRight.Panel2.Controls.Add(chart);
-            help = new ControlHelp { Dock = DockStyle.Right, Width = 225 };
-            splitContainerRight.Panel2.Controls.Add(help);
+            splitContainerRight.Panel2.Controls.Add(new ControlHelp { Dock = DockStyle.Right, Width = 225 });
             ReadMethodSeries();
         }
 
