@@ -40,7 +40,7 @@ namespace MECore
         /// </summary>
         public string OpenMethodSet(string xml)
         {
-            if (xml != null && xml.TrimStart().Contains("<ParameterSet"))
+            if (xml != null && xml.Contains("<ParameterSet"))
                 xml = responseDataSerialization.ImportMethodsXMLParameterSet(xml);
 
             string message, version;

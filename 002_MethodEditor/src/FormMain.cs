@@ -72,6 +72,14 @@ namespace MethodEditor
             get { return treeMethodSet.SelectedNode?.Level == 2 ? treeMethodSet.SelectedNode.Parent.Name : null; }
         }
 
+        /// <summary>
+        /// The selected method or PCR.
+        /// </summary>
+        private IMethodMgmt SelectedMethod
+        {
+            get { return core.GetMethod(SelectedMethodSet, treeMethodSet.SelectedNode.Name); }
+        }
+
         #region method sets
 
         internal string NewMethodSet()
@@ -207,10 +215,8 @@ namespace MethodEditor
             var group = SelectedGroup;
             if (group == PREMETHODS)
                 ShowPreMethod(core.GetPreMethod(SelectedMethodSet, e.Node.Name));
-            else if (group == METHODS)
-                ShowMethod(core.GetMethod(SelectedMethodSet, e.Node.Name));
-            else if (group == PCRS)
-                ShowPcr(core.GetMethod(SelectedMethodSet, e.Node.Name));
+            else if (group == METHODS || group == PCRS)
+                ShowMethod(SelectedMethod, group == PCRS);
             else
             {
                 chart.HideCharts();
@@ -228,28 +234,25 @@ namespace MethodEditor
             ShowDuration();
         }
 
-        private void ShowMethod(IMethodMgmt method)
-        {
-            propertyGrid.SelectedObject = new MethodProperties(core, SelectedMethodSet, method);
-            ShowEditor(method);
-            ShowMethodChart(method, false);
-            ControlHelp.SetFluidQuantity(method.FluidQuantity);
-            ShowDuration();
-        }
-
         /// <summary>
-        /// A PCR is edited in the PCR control; its chart has no annotations, and the points of its
-        /// mount curve can be dragged. A PCR read from a file gets its stage tags back.
+        /// A method is edited in the step editor. A PCR is edited in the PCR control; its chart has
+        /// no annotations, and the points of its mount curve can be dragged. A PCR read from a file
+        /// gets its stage tags back.
         /// </summary>
-        private void ShowPcr(IMethodMgmt method)
+        private void ShowMethod(IMethodMgmt method, bool pcr)
         {
             propertyGrid.SelectedObject = new MethodProperties(core, SelectedMethodSet, method);
-            var pcr = PcrMethod.Read(method);
-            if (method.ChartVSteps.Count > 1 && method.ChartVSteps[1].Tag == null)
-                PcrMethod.Build(method, pcr);
-            controlPcr.SetPcr(pcr);
-            panelEditor.Controls.Add(controlPcr);
-            ShowMethodChart(method, true);
+            if (pcr)
+            {
+                var values = PcrMethod.Read(method);
+                if (method.ChartVSteps.Count > 1 && method.ChartVSteps[1].Tag == null)
+                    PcrMethod.Build(method, values);
+                controlPcr.SetPcr(values);
+                panelEditor.Controls.Add(controlPcr);
+            }
+            else
+                ShowEditor(method);
+            ShowMethodChart(method, pcr);
             ControlHelp.SetFluidQuantity(method.FluidQuantity);
             ShowDuration();
         }
@@ -269,7 +272,7 @@ namespace MethodEditor
         {
             if (SelectedGroup != PCRS)
                 return true;
-            var method = core.GetMethod(SelectedMethodSet, treeMethodSet.SelectedNode.Name);
+            var method = SelectedMethod;
             var former = PcrMethod.Read(method);
             try
             {
@@ -297,7 +300,7 @@ namespace MethodEditor
             if (SelectedGroup != PCRS || stage == null)
                 return;
             controlPcr.ChangeTemperature(stage, e.YValue);
-            ShowMethodChart(core.GetMethod(SelectedMethodSet, treeMethodSet.SelectedNode.Name), true);
+            ShowMethodChart(SelectedMethod, true);
         }
 
         /// <summary>
@@ -317,14 +320,11 @@ namespace MethodEditor
             else if (!editors.TryGetValue(SelectedMethodSet, out editor))
                 editors[SelectedMethodSet] = editor = new ControlEditor(core, treeMethodSet, SelectedMethodSet) { Dock = DockStyle.Fill };
 
+            // UpdateDataSource does nothing before the first InitDGV, and InitDGV nothing after
+            // it, so the grid is bound once and rebound on every later selection.
             panelEditor.Controls.Add(editor);
-            if (editor.Tag == null)
-            {
-                editor.InitDGV();
-                editor.Tag = true;
-            }
-            else
-                editor.UpdateDataSource();
+            editor.UpdateDataSource();
+            editor.InitDGV();
 
             if (method.EditorMode == Mode.expert)
                 editor.ExpertView();
@@ -345,7 +345,7 @@ namespace MethodEditor
             if (group == PREMETHODS)
                 duration = core.GetPreMethod(SelectedMethodSet, treeMethodSet.SelectedNode.Name)?.PreMethodDuration;
             else if (group != null)
-                duration = core.GetMethod(SelectedMethodSet, treeMethodSet.SelectedNode.Name)?.MethodDuration;
+                duration = SelectedMethod?.MethodDuration;
             statusLabelDuration.Text = duration.HasValue ? "Duration: " + duration.Value.ToString(@"hh\:mm\:ss") : "";
         }
 
