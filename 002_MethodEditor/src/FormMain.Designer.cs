@@ -220,6 +220,7 @@ namespace MethodEditor
             // 
             // menuItemLegend
             // 
+            this.menuItemLegend.Checked = true;
             this.menuItemLegend.Name = "menuItemLegend";
             this.menuItemLegend.Text = "Le&gend";
             this.menuItemLegend.Click += new System.EventHandler(this.MenuItemLegend_Click);

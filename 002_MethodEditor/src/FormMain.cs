@@ -109,9 +109,20 @@ namespace MethodEditor
             return id;
         }
 
+        /// <summary>
+        /// Saves the selected set; a file that can't be written shows the error and changes
+        /// nothing.
+        /// </summary>
         internal void SaveMethodSet(string path)
         {
-            File.WriteAllText(path, core.ExportMethodSetXML(SelectedMethodSet));
+            try
+            {
+                File.WriteAllText(path, core.ExportMethodSetXML(SelectedMethodSet));
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, "Save Method Set Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         private void AddMethodSetNode(string id, string text)
@@ -360,6 +371,8 @@ namespace MethodEditor
             }
             if (propertyGrid.SelectedObject is MethodProperties)
                 ControlHelp.SetFluidQuantity(((MethodProperties)propertyGrid.SelectedObject).FluidQuantity);
+            // The limits may have changed the steps' slopes.
+            (CurrentEditor as ControlEditor)?.UpdateDataSource();
             ShowDuration();
         }
 

@@ -156,9 +156,10 @@ namespace System.Windows.Forms.DataVisualization.Charting
             var axisX = ChartAreas[0].AxisX;
             double xMin = axisX.ScaleView.ViewMinimum, xMax = axisX.ScaleView.ViewMaximum, yMin, yMax;
             DataRange(false, out yMin, out yMax);
-            double best = 6;
+            // A line is hit over its drawn width; where lines overlap, the series drawn last wins.
             foreach (var series in Series.Where(s => s.Enabled))
             {
+                double best = series.BorderWidth / 2.0 + 1;
                 for (int i = 0; i < series.Points.Count; i++)
                 {
                     var p = ToPixel(series.Points[i].XValue, series.Points[i].YValues[0], xMin, xMax, yMin, yMax);
@@ -328,9 +329,17 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
     public class Legend
     {
+        internal Chart Chart { get; set; }
+
         public string Name { get; set; }
 
-        public bool Enabled { get; set; } = true;
+        private bool enabled = true;
+
+        public bool Enabled
+        {
+            get { return enabled; }
+            set { enabled = value; Chart?.Invalidate(); }
+        }
     }
 
     public class LegendItem
@@ -523,6 +532,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
 
         protected override void InsertItem(int index, Legend item)
         {
+            item.Chart = chart;
             base.InsertItem(index, item);
             chart.Invalidate();
         }

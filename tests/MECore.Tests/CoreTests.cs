@@ -109,6 +109,31 @@ namespace MECore.Tests
         }
 
         [Fact]
+        public void CopyAfterAPlainExportIsSavedAndOpensAgain()
+        {
+            var core = new Core();
+            var id = NewSet(core);
+            core.ExportMethodSetXMLLegacy(id);
+            core.CopyMethod(id, "Own slopes", "Own copy");
+            var opened = core.OpenMethodSet(core.ExportMethodSetXML(id));
+            Assert.False(core.GetMethod(opened, "Own copy").MaxHeatingCoolingSlope);
+        }
+
+        [Fact]
+        public void FluidChangeThatAnOwnSlopeExceedsIsRefused()
+        {
+            var core = new Core();
+            var id = core.NewMethodSet();
+            var m = core.AddMethod(id, "Own slopes", false);
+            m.AddMStep(95, 10, 1, 0, 0);
+            m.AddMStep(60, 10, 2, 0, 0);
+            m.FluidQuantity = Fluid.ul75_100;
+            Assert.Equal(Fluid.ul10_29, m.FluidQuantity);
+            Assert.Equal(2, m.GetStepProperties(1).Slope);
+            core.OpenMethodSet(core.ExportMethodSetXML(id));
+        }
+
+        [Fact]
         public void DuplicateNameIsRefused()
         {
             var core = new Core();

@@ -1759,6 +1759,8 @@ namespace MECore.Methods
 		{
 			Method mt;
 			Extension.Element("MaxHC").Value = MaxHeatingCoolingSlope.ToString();
+			// A plain export leaves the Ext block off; the copy needs it whatever ran before.
+			ExtensionSpecified = true;
 			using (Stream s = new MemoryStream())
 			{
 				using (XmlTextWriter xtw = new NoTypeXMLTextWriter(s, Encoding.UTF8))

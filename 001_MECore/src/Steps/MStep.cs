@@ -252,6 +252,12 @@ namespace MECore.Steps
 
         protected override void StepLimits_FluidQuantityChanged(object sender, Limit.LimitsChangedEventArgs e)
         {
+            try
+            {
+                // The slope setter checks the slope against the changed limits.
+                Slope = Slope;
+            }
+            catch (SlopeException) { e.Cancel = true; }
             PlateauTimeOnChanged?.Invoke(this, null);
             base.StepLimits_FluidQuantityChanged(sender, e);
         }
