@@ -28,7 +28,7 @@ namespace MethodEditor
         /// </summary>
         private void InitializeComponent()
         {
-            this.dgv = new System.Windows.Forms.DataGridView();
+            this.dgv = new MethodEditor.StepGridView();
             ((System.ComponentModel.ISupportInitialize)(this.dgv)).BeginInit();
             this.SuspendLayout();
             // 
@@ -57,7 +57,7 @@ namespace MethodEditor
 
         #endregion
 
-        protected System.Windows.Forms.DataGridView dgv;
+        protected MethodEditor.StepGridView dgv;
 
     }
 }

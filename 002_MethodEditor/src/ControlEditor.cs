@@ -180,7 +180,7 @@ namespace MethodEditor
             dgvLeftContext.Items.AddRange(new ToolStripMenuItem[] { new ToolStripMenuItem("Insert new Step") { Name = "Insert" },
             new ToolStripMenuItem("Delete Step") { Name = "Delete" }});
 
-            dgv.CellMouseClick += new DataGridViewCellMouseEventHandler(Dgv_CellMouseClick);
+            dgv.RowHeaderMouseClick += new DataGridViewCellMouseEventHandler(Dgv_CellMouseClick);
             dgv.RowEnter += new DataGridViewCellEventHandler(Dgv_RowEnter);
             dgv.RowLeave += new DataGridViewCellEventHandler(Dgv_RowLeave);
             dgv.CellLeave += new DataGridViewCellEventHandler(Dgv_CellLeave);
