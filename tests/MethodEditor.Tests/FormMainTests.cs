@@ -35,6 +35,29 @@ namespace MethodEditor.Tests
         }
 
         [Fact]
+        public void StepTypedIntoTheNewRowIsAddedToTheMethod()
+        {
+            Ui.WithMainWindow((form, id) =>
+            {
+                form.AddMethod(true);
+                var dgv = Ui.Field<DataGridView>(Find<Panel>(form, "panelEditor").Controls.OfType<ControlEditor>().Single(), "dgv");
+                int row = dgv.NewRowIndex;
+                foreach (var cell in new[] { Tuple.Create("PlateauTemperature", "95"), Tuple.Create("PlateauTime", "30") })
+                {
+                    dgv.CurrentCell = dgv[dgv.Columns[cell.Item1].Index, row];
+                    dgv.BeginEdit(true);
+                    dgv.EditingControl.Text = cell.Item2;
+                }
+                dgv.CurrentCell = dgv[dgv.Columns["GoToNumber"].Index, row];
+
+                var method = form.Core.GetMethod(id, "Method");
+                Assert.Equal(1, method.TotalStepsCount);
+                Assert.Equal(95, method.GetStepProperties(0).PlateauTemperature);
+                Assert.Equal(row + 1, dgv.NewRowIndex);
+            });
+        }
+
+        [Fact]
         public void SaveAndOpenAgain()
         {
             Ui.WithMainWindow((form, id) =>
