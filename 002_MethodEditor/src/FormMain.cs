@@ -371,7 +371,7 @@ namespace MethodEditor
             }
             if (propertyGrid.SelectedObject is MethodProperties)
                 ControlHelp.SetFluidQuantity(((MethodProperties)propertyGrid.SelectedObject).FluidQuantity);
-            // The limits may have changed the steps' slopes.
+            // Fluid, variant and start temperature change the steps' slopes.
             (CurrentEditor as ControlEditor)?.UpdateDataSource();
             ShowDuration();
         }

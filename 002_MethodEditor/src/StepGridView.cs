@@ -82,10 +82,14 @@ namespace MethodEditor
                 if (!LeaveCurrentCell())
                     return false;
                 // Mono's Rows.Clear keeps the last row when the new row comes back after an
-                // insert, so that rebind leaves a row without an item. Not while rows are removed.
-                var manager = BindingContext[DataSource, DataMember];
-                while (rowIndex >= 0 && RowCount > manager.Count + (NewRowIndex >= 0 ? 1 : 0))
-                    Rows.RemoveAt(manager.Count);
+                // insert, so that rebind leaves a row without an item. Not while rows are removed
+                // (a move to no cell).
+                if (rowIndex >= 0)
+                {
+                    var manager = BindingContext[DataSource, DataMember];
+                    while (RowCount > manager.Count + (NewRowIndex >= 0 ? 1 : 0))
+                        Rows.RemoveAt(manager.Count);
+                }
             }
             if (rowIndex >= RowCount || columnIndex >= ColumnCount)
                 return false;
@@ -138,8 +142,10 @@ namespace MethodEditor
         protected override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
+            if (!IsMono)
+                return;
             var hit = HitTest(e.X, e.Y);
-            if (IsMono && hit.Type == DataGridViewHitTestType.RowHeader)
+            if (hit.Type == DataGridViewHitTestType.RowHeader)
                 OnRowHeaderMouseClick(new DataGridViewCellMouseEventArgs(-1, hit.RowIndex, e.X, e.Y, e));
         }
     }
