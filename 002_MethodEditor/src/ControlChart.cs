@@ -346,7 +346,8 @@ namespace MethodEditor
                 // shown.
                 chartMethods.SaveImage(ms, ChartImageFormat.Jpeg);
                 // SetImage runs inside the using block, while the stream that an Image.FromStream
-                // image depends on is still open.
+                // image depends on is still open; the image is read from the stream's start.
+                ms.Position = 0;
                 Clipboard.SetImage(Image.FromStream(ms));
             }
         }
@@ -415,8 +416,9 @@ namespace MethodEditor
                 _dp = null;
             }
 
-            // Each new method starts from the default horizontal view.
-            chartMethods.ChartAreas[0].AxisX.ScaleView.ZoomReset();
+            // Each new method starts from the default horizontal view, with every zoom level undone.
+            while (chartMethods.ChartAreas[0].AxisX.ScaleView.IsZoomed)
+                chartMethods.ChartAreas[0].AxisX.ScaleView.ZoomReset();
 
             // Handlers are removed before being added, so calling this again with the same lists
             // does not attach them twice. Removing a handler that was never attached does nothing.
@@ -674,9 +676,12 @@ namespace MethodEditor
         {
             MECore.NotifyList<MECore.ChartPoint> points = sender as MECore.NotifyList<MECore.ChartPoint>;
 
-            // An empty list returns early, so the dashed series keeps the points it had.
+            // An empty list empties the dashed series.
             if (points.Count == 0)
+            {
+                chartMethods.Series[SERIES_T_POST].Points.Clear();
                 return;
+            }
 
             MethodInvoker invoker = new MethodInvoker(delegate()
             {
@@ -786,7 +791,10 @@ namespace MethodEditor
             MECore.NotifyList<MECore.ChartPoint> points = sender as MECore.NotifyList<MECore.ChartPoint>;
 
             if (points.Count == 0)
+            {
+                chartMethods.Series[SERIES_OSR_POST].Points.Clear();
                 return;
+            }
 
             MethodInvoker invoker = new MethodInvoker(delegate()
             {
@@ -1229,9 +1237,9 @@ namespace MethodEditor
         {
             if (m.Msg == 522)
             {
-                // The low 16 bits of LParam become x and the high 16 bits become y. For example,
-                // 0x00C80064 gives the point (100, 200).
-                IntPtr hWnd = WindowFromPoint(new Point(m.LParam.ToInt32() & 0xFFFF, m.LParam.ToInt32() >> 16));
+                // The low 16 bits of LParam become x and the high 16 bits become y, both signed. For
+                // example, 0x00C80064 gives the point (100, 200).
+                IntPtr hWnd = WindowFromPoint(new Point((short)(m.LParam.ToInt32() & 0xFFFF), m.LParam.ToInt32() >> 16));
 
                 // It is forwarded only when the window under the point differs from the addressee
                 // and is a WinForms control of this process. Control.FromHandle gives null for any

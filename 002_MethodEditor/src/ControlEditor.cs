@@ -635,17 +635,17 @@ namespace MethodEditor
                         break;
                     case GOTO:
                         // Whole numbers from 0 to 100.
-                        last += (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^(?:100|[1-9]?[0-9])$");
+                        last = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^(?:100|[1-9]?[0-9])$");
                         break;
                     case LOOP:
-                        last += (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^(?:100|[1-9]?[0-9])$");
+                        last = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^(?:100|[1-9]?[0-9])$");
                         break;
                     case PID:
-                        last += (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, " ^[1-9]$");
+                        last = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, " ^[1-9]$");
                         break;
                     case LID:
                         // One to three digits, 0 to 999.
-                        last += (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^\\d{1,3}$");
+                        last = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^\\d{1,3}$");
                         break;
                 }
                 tb.KeyPress += last;
@@ -889,7 +889,7 @@ namespace MethodEditor
             string input = tb.Text.Insert(tb.SelectionStart, e.KeyChar.ToString());
             if (tb.SelectedText.Length > 0)
             {
-                input = tb.Text.Replace(tb.Text.Substring(tb.SelectionStart, tb.SelectionLength), e.KeyChar.ToString());
+                input = tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, e.KeyChar.ToString());
             }
             // A rejected key is swallowed and the box flashes red on a worker thread, so the Sleep
             // calls in FlashInternal do not block the UI.
@@ -918,7 +918,7 @@ namespace MethodEditor
             string input = tb.Text.Insert(tb.SelectionStart, e.KeyChar.ToString());
             if (tb.SelectedText.Length > 0)
             {
-                input = tb.Text.Replace(tb.Text.Substring(tb.SelectionStart, tb.SelectionLength), e.KeyChar.ToString());
+                input = tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, e.KeyChar.ToString());
             }
             if (!Regex.IsMatch(input, regex))
             {
@@ -949,8 +949,10 @@ namespace MethodEditor
             if(_isAlreadyInvoked)
                 return;
 
-            
-            lock (_lockBackColor)
+            // A second rejected key that arrives before the flag is set finds the lock taken.
+            if (!Monitor.TryEnter(_lockBackColor))
+                return;
+            try
             {
                 _isAlreadyInvoked = true;
                 Color originalColor = textBox.BackColor;
@@ -965,7 +967,10 @@ namespace MethodEditor
                 }
                 _isAlreadyInvoked = false;
             }
-            
+            finally
+            {
+                Monitor.Exit(_lockBackColor);
+            }
         }
     }
 }

@@ -156,6 +156,12 @@ namespace MethodEditor
             {
                 dgv.Rows[e.RowIndex].ErrorText = "You must enter a value for 'OverShoot slope 2'!";
                 e.Cancel = true;
+                return;
+            }
+            if (dgv[LID, e.RowIndex].Value == null)
+            {
+                dgv.Rows[e.RowIndex].ErrorText = "You must enter a value for 'LID'!";
+                e.Cancel = true;
             }
         }
 

@@ -77,6 +77,7 @@ namespace MethodEditor
 			// and SetFluidQuantity.
 			richTextBox = new CustomRichTextBox();
 			richTextBox.Dock = DockStyle.Fill;
+			richTextBox.ReadOnly = true;
 			richTextBox.BackColor = System.Drawing.SystemColors.ControlLightLight;    // ReadOnly:  system style
 			richTextBox.BorderStyle = BorderStyle.None;
 			// No scroll bars are drawn. The wheel, passed through in WndProc, is the only mouse

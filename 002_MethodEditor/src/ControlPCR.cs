@@ -100,9 +100,9 @@ namespace MethodEditor
             // setup some formatting
             tableLayoutPanel1.CellBorderStyle = TableLayoutPanelCellBorderStyle.None;
 
-            SolidBrush MyBrush = new SolidBrush(Color.Red);
-            
-            this.CreateGraphics().FillRectangle(MyBrush, new Rectangle(0, 0, 200, 300));
+            using (SolidBrush MyBrush = new SolidBrush(Color.Red))
+            using (Graphics graphics = this.CreateGraphics())
+                graphics.FillRectangle(MyBrush, new Rectangle(0, 0, 200, 300));
         }
 
         /// <summary>
@@ -234,6 +234,7 @@ namespace MethodEditor
             numericUpDownCD_ValueChanged(this.numericUpDownCD, null);
 
             this.numericUpDownCycles.Value = pcr.cycles;
+            numericUpDownCycles_ValueChanged(this.numericUpDownCycles, null);
 
             // Checkboxes are set after the values. Their handlers run while _skipValuesChanged is
             // true, so they only toggle Enabled.

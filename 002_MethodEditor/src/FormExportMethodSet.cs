@@ -66,8 +66,8 @@ namespace MethodEditor
             this.pcr = methodsXml.Where(x => x.Element("Ext").Element("PCR") != null)
                 .Select(x => x.Attribute("methodName").Value).ToArray();
 
-            // Methods with no Step child are listed here. They are removed from the Methods list
-            // on load and trigger the zero-step warning.
+            // Methods with no Step child are listed here. They are removed from the Methods and
+            // PCR lists on load and trigger the zero-step warning.
             this.notExportable = methodsXml.Where(x => x.Element("Step") == null).Select(x => x.Attribute("methodName").Value).ToArray();
 
             try
@@ -97,7 +97,7 @@ namespace MethodEditor
             this.checkedListBoxPreMethods.Items.AddRange(preMethods);
             // Methods without steps are hidden so they cannot be selected for export.
             this.checkedListBoxMethods.Items.AddRange(this.methods.Except(this.notExportable).ToArray());
-            this.checkedListBoxPCR.Items.AddRange(this.pcr);
+            this.checkedListBoxPCR.Items.AddRange(this.pcr.Except(this.notExportable).ToArray());
 
             // Setting each master box to Checked raises its CheckedChanged handler, which checks
             // every item. So the dialog opens with everything selected.
@@ -404,13 +404,12 @@ namespace MethodEditor
 
             try
             {
-                // Any failure in the conversion or the clipboard call is swallowed, and no message
-                // is shown.
                 Clipboard.SetText(this.core.ConvertToSiLAParameterSet(xml));
                 MessageBox.Show(@"Copied ParameterSet XML to Clipboard");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, "Copy ParameterSet Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

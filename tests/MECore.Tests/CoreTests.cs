@@ -134,12 +134,13 @@ namespace MECore.Tests
         }
 
         [Fact]
-        public void DuplicateNameIsRefused()
+        public void DuplicateNameOrForeignCharacterIsRefused()
         {
             var core = new Core();
             var id = NewSet(core);
             var ex = Assert.Throws<ArgumentException>(() => core.AddMethod(id, "Warm up", false));
             Assert.Contains("already", ex.Message);
+            Assert.Throws<ArgumentException>(() => core.AddMethod(id, "Run: 2", false));
             Assert.Throws<ArgumentException>(() => core.CopyMethod(id, "PCR max", "Own slopes"));
             Assert.Equal(2, core.GetMethodNames(id).Count());
         }

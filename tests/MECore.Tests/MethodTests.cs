@@ -29,6 +29,9 @@ namespace MECore.Tests
         {
             var method = NewMethod(true);
             method.AddVStep(95, 30, 0, 0);
+            // A refused go-to takes the new step out again.
+            Assert.Throws<LoopException>(() => method.AddVStep(95, 10, 3, 1));
+            Assert.Single(method.Steps);
             // 25 -> 95 at the 96 well's max heating slope 4.4 K/s, then its overshoot, then 30 s.
             var first = method.MethodDuration.TotalSeconds;
             Assert.True(first > 70 / 4.4 + 30);
@@ -104,6 +107,13 @@ namespace MECore.Tests
             Assert.Equal(new[] { 1, 2, 3, 4 }, method.Steps.Select(s => (int)s.Number));
             // The editor's rows number each step by its first run.
             Assert.Equal(new byte?[] { 1, 2 }, method.GetStepBindingList().Select(r => r.Number));
+
+            // A final part under a second is taken into the one sub-step, which ends at the target.
+            method.AddVStep(63, 10, 0, 0);
+            method.AddVStep(59, 0.1, 0, 0);
+            Assert.Equal(59, method.Steps.Last().PlateauTemperature);
+            Assert.Equal(0.1, method.Steps.Last().PlateauTime);
+            Assert.Equal(4 / 2.2 + 0.1, method.Steps.Last().GetDuration().TotalSeconds, 2);
         }
 
         [Fact]
@@ -139,6 +149,7 @@ namespace MECore.Tests
             Assert.Equal(1 + (105 - 43 + 1), preMethod.ChartLid.Count);
             Assert.Equal(105, preMethod.ChartLid2[0].Yvalue);
             Assert.Throws<TemperatureException>(() => preMethod.TargetBlockTemperature = 100);
+            Assert.Throws<TemperatureException>(() => new PreMethod(100, 105, Variant.v96, new PlateauLimits(99, 4), new LidLimits(115, 30)));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MECore;
 using Xunit;
@@ -42,7 +43,7 @@ namespace MethodEditor.Tests
                 form.AddMethod(true);
                 var dgv = Ui.Field<DataGridView>(Find<Panel>(form, "panelEditor").Controls.OfType<ControlEditor>().Single(), "dgv");
                 int row = dgv.NewRowIndex;
-                foreach (var cell in new[] { Tuple.Create("PlateauTemperature", "95"), Tuple.Create("PlateauTime", "30") })
+                foreach (var cell in new[] { Tuple.Create("PlateauTime", "30"), Tuple.Create("PlateauTemperature", "95") })
                 {
                     dgv.CurrentCell = dgv[dgv.Columns[cell.Item1].Index, row];
                     dgv.BeginEdit(true);
@@ -54,6 +55,16 @@ namespace MethodEditor.Tests
                 Assert.Equal(1, method.TotalStepsCount);
                 Assert.Equal(95, method.GetStepProperties(0).PlateauTemperature);
                 Assert.Equal(row + 1, dgv.NewRowIndex);
+
+                // Only the go-to column's key filter checks what is typed there: 100 is a go-to.
+                dgv.BeginEdit(true);
+                var box = (TextBox)dgv.EditingControl;
+                box.Text = "10";
+                box.SelectionStart = 2;
+                var key = new KeyPressEventArgs('0');
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { key });
+                Assert.False(key.Handled);
+                dgv.CancelEdit();
             });
         }
 

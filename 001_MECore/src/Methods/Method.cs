@@ -321,7 +321,7 @@ namespace MECore.Methods
 				if (value.Contains("?"))
 					throw new ArgumentException("Invalid chars.");
 
-				if (Regex.IsMatch(value, "^[a-zA-Z0-9 ()\\.,/+-_]*$") == false)
+				if (Regex.IsMatch(value, "^[a-zA-Z0-9 ()\\.,/+\\-_]*$") == false)
 					throw new ArgumentException("Invalid chars.");
 
 				if (_name != value)
@@ -361,7 +361,7 @@ namespace MECore.Methods
 				if (value.Contains("?"))
 					return;
 
-				if (Regex.IsMatch(value, "^[a-zA-Z0-9 ()\\.,/+-_]*$") == false)
+				if (Regex.IsMatch(value, "^[a-zA-Z0-9 ()\\.,/+\\-_]*$") == false)
 					return;
 
 				if (_creator != value)
@@ -398,7 +398,7 @@ namespace MECore.Methods
 				if (value.Contains("?"))
 					return;
 
-				if (Regex.IsMatch(value, "^[a-zA-Z0-9 ()\\.,/+-_]*$") == false)
+				if (Regex.IsMatch(value, "^[a-zA-Z0-9 ()\\.,/+\\-_]*$") == false)
 					return;
 
 				if (_description != value)
@@ -902,7 +902,17 @@ namespace MECore.Methods
 			// GoTo is applied after the step is in the list, because the target check in
 			// Step_OnGoToNumberChanged looks the step up in _steps.
 			if (goTo != 0)
-				step.GoToNumber = goTo;
+			{
+				try
+				{
+					step.GoToNumber = goTo;
+				}
+				catch (Exception)
+				{
+					RemoveStep(step);
+					throw;
+				}
+			}
 			step.LoopNumber = loop;
 
 			if (MethodDuration > TimeSpan.FromHours(16))

@@ -294,8 +294,8 @@ namespace MECore.Methods
                     {
                         // ReadToFollowing moves the reader forward, so the outer Read loop
                         // continues after the root start tag; validation still runs over the whole
-                        // document.
-                        if (xr.ReadToFollowing("MethodSet"))
+                        // document. Text without a declaration starts on the root itself.
+                        if (xr.NodeType == XmlNodeType.Element && xr.Name == "MethodSet" || xr.ReadToFollowing("MethodSet"))
                         {
                             version = xr.GetAttribute("version");
                         }

@@ -62,10 +62,10 @@ namespace MECore.Methods
             : this()
         {
             _isSerializer = false;
-            TargetLidTemperature = targetLidTemperature;
-            TargetBlockTemperature = targetTemperature;
             _limits = limits;
             _lidLimits = lidLimits;
+            TargetLidTemperature = targetLidTemperature;
+            TargetBlockTemperature = targetTemperature;
 
             var ext = new XElement("Ext",
                      new XAttribute("v", "1"),
@@ -111,7 +111,7 @@ namespace MECore.Methods
                     throw new ArgumentException("Invalid chars.");
                 }
                 // ReSharper disable once RedundantEscapeInString
-                if (!System.Text.RegularExpressions.Regex.IsMatch(value, @"^[a-zA-Z0-9 ()\.,/+-_]*$"))
+                if (!System.Text.RegularExpressions.Regex.IsMatch(value, @"^[a-zA-Z0-9 ()\.,/+\-_]*$"))
                 {
                     throw new ArgumentException("Invalid chars.");
                 }
@@ -146,7 +146,7 @@ namespace MECore.Methods
                     return;
                 }
                 // ReSharper disable once RedundantEscapeInString
-                if (!System.Text.RegularExpressions.Regex.IsMatch(value, @"^[a-zA-Z0-9 ()\.,/+-_]*$"))
+                if (!System.Text.RegularExpressions.Regex.IsMatch(value, @"^[a-zA-Z0-9 ()\.,/+\-_]*$"))
                 {
                     return;
                 }
@@ -179,7 +179,7 @@ namespace MECore.Methods
                     return;
                 }
                 // ReSharper disable once RedundantEscapeInString
-                if (!System.Text.RegularExpressions.Regex.IsMatch(value, @"^[a-zA-Z0-9 ()\.,/+-_]*$"))
+                if (!System.Text.RegularExpressions.Regex.IsMatch(value, @"^[a-zA-Z0-9 ()\.,/+\-_]*$"))
                 {
                     return;
                 }
@@ -270,9 +270,7 @@ namespace MECore.Methods
                 // Validation only possible before de-serialization done.
                 if (!_isSerializer)
                 {
-                    // Checks _limits but calls _lidLimits; with _limits set and _lidLimits null
-                    // this throws NullReferenceException.
-                    if (_limits != null)
+                    if (_lidLimits != null)
                     {
                         if (!_lidLimits.IsValid(value))
                         {

@@ -617,7 +617,15 @@ namespace MECore.Steps
 
                         // While looping, this step ends at the temperature the target step starts
                         // from.
-                        Plateau = LoopTargetStep.PrePlateau;
+                        try
+                        {
+                            Plateau = LoopTargetStep.PrePlateau;
+                        }
+                        catch (Exception)
+                        {
+                            GoToNumber = formerGoToNumber;
+                            throw;
+                        }
 
                         _goToNumber = value;
 
@@ -1163,11 +1171,12 @@ namespace MECore.Steps
             {
                 if (disposing)
                 {
-                    // Only the limits and pre-plateau handlers are removed here.
                     if (_stepLimits != null)
                         _stepLimits.LimitsChanged -= StepLimits_FluidQuantityChanged;
                     if (_prePlateau != null)
                         _prePlateau.OnChanged -= PrePlateau_OnValueChanged;
+                    if (_plateau != null)
+                        _plateau.OnChanged -= Plateau_OnValueChanged;
                 }
                 // Later calls that need the method or plateaus throw after this; Number falls back
                 // to its cached value.

@@ -140,9 +140,10 @@ namespace MECore.Steps
                     if (tstep.GetDuration() >= TimeSpan.FromSeconds(1))
                     { _realSteps.Add(tstep); }
                     else
-                    { if (_realSteps.Count > 1)
+                    { if (_realSteps.Count > 0)
                     {
                        
+                        _realSteps.Last().Plateau.Temperature = Plateau.Temperature;
                         _realSteps.Last().PlateauTemperature = Plateau.Temperature;
                         _realSteps.Last().PlateauTime = PlateauTime;
                         CalcShoot(Plateau.Temperature, _realSteps[0].PrePlateau.Temperature, _realSteps.Last().Slope, true);
