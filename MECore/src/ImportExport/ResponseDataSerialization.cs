@@ -69,13 +69,13 @@ namespace MECore.ImportExport
         {
             using (Stream stream = new MemoryStream())
             {
-                using (StreamReader sr = new StreamReader(stream))
+                using (StreamReader reader = new StreamReader(stream))
                 {
-                    using (System.Xml.XmlWriter xr = new NoTypeXMLTextWriter(stream,System.Text.Encoding.UTF8))
+                    using (System.Xml.XmlWriter writer = new NoTypeXMLTextWriter(stream,System.Text.Encoding.UTF8))
                     {
-                        parameterSetRootSerializer.Serialize(xr, parameterSet, ns);
+                        parameterSetRootSerializer.Serialize(writer, parameterSet, ns);
                         stream.Position = 0;
-                        return sr.ReadToEnd();
+                        return reader.ReadToEnd();
                     }
                 }
             }

@@ -37,21 +37,21 @@ namespace MECore.Limit
             Tuple<SlopeRange, double> t11 = Tuple.Create(new SlopeRange(40, true, 60, false), 1.2);
             Tuple<SlopeRange, double> t12 = Tuple.Create(new SlopeRange(60, true, 99, true), 1.8);
 
-            Tuple<SlopeRange, double>[] arr = { t1, t2, t3, t4 };
-            Tuple<SlopeRange, double>[] arr96 = { t5, t6, t7, t8 };
-            Tuple<SlopeRange, double>[] arr384 = { t9, t10, t11, t12 };
+            Tuple<SlopeRange, double>[] bands10_29 = { t1, t2, t3, t4 };
+            Tuple<SlopeRange, double>[] bands30_74 = { t5, t6, t7, t8 };
+            Tuple<SlopeRange, double>[] bands75_100 = { t9, t10, t11, t12 };
 
 
             // v96 has no entry for Fluid.unspecified. Looking it up throws "FluidQuantity out of
             // limits.".
-            Dictionary<Fluid, IEnumerable<Tuple<SlopeRange, double>>> fd = new Dictionary<Fluid, IEnumerable<Tuple<SlopeRange, double>>>
+            Dictionary<Fluid, IEnumerable<Tuple<SlopeRange, double>>> v96Fluids = new Dictionary<Fluid, IEnumerable<Tuple<SlopeRange, double>>>
             {
-            {Fluid.ul10_29, arr},
-            {Fluid.ul30_74,  arr96},
-            {Fluid.ul75_100,  arr384}
+            {Fluid.ul10_29, bands10_29},
+            {Fluid.ul30_74,  bands30_74},
+            {Fluid.ul75_100,  bands75_100}
 
        };
-            dictSlopes.Add(Variant.v96, fd);
+            dictSlopes.Add(Variant.v96, v96Fluids);
 
             Tuple<SlopeRange, double> t13 = Tuple.Create(new SlopeRange(4, true, 20, false), 0.25);
             Tuple<SlopeRange, double> t14 = Tuple.Create(new SlopeRange(20, true, 40, false), 0.8);
@@ -61,23 +61,23 @@ namespace MECore.Limit
             Tuple<SlopeRange, double>[] unspec = { t13, t14, t15, t16 };
 
             // For v384, all fluid quantities use the same band rates.
-            arr = new Tuple<SlopeRange, double>[4] { t13, t14, t15, t16 };
-            arr96 = new Tuple<SlopeRange, double>[4] { t13, t14, t15, t16 };
-            arr384 = new Tuple<SlopeRange, double>[4] { t13, t14, t15, t16 };
+            bands10_29 = new Tuple<SlopeRange, double>[4] { t13, t14, t15, t16 };
+            bands30_74 = new Tuple<SlopeRange, double>[4] { t13, t14, t15, t16 };
+            bands75_100 = new Tuple<SlopeRange, double>[4] { t13, t14, t15, t16 };
 
-            Dictionary<Fluid, IEnumerable<Tuple<SlopeRange, double>>> fd2 = new Dictionary<Fluid, IEnumerable<Tuple<SlopeRange, double>>>
+            Dictionary<Fluid, IEnumerable<Tuple<SlopeRange, double>>> v384Fluids = new Dictionary<Fluid, IEnumerable<Tuple<SlopeRange, double>>>
             {
             {Fluid.unspecified,unspec},
-            {Fluid.ul10_29, arr},
-            {Fluid.ul30_74,  arr96},
-            {Fluid.ul75_100,  arr384}
+            {Fluid.ul10_29, bands10_29},
+            {Fluid.ul30_74,  bands30_74},
+            {Fluid.ul75_100,  bands75_100}
 
             };
-            dictSlopes.Add(Variant.v384, fd2);
+            dictSlopes.Add(Variant.v384, v384Fluids);
         
         }
 
-        public Fluid Fluid_
+        public Fluid FluidQuantity
         {
             get { return fluidQuantity; }
             internal set
@@ -99,7 +99,7 @@ namespace MECore.Limit
             }
         }
 
-        public Variant Variant_
+        public Variant Variant
         {
             get { return variant; }
             internal set
@@ -125,7 +125,7 @@ namespace MECore.Limit
         /// </summary>
         public double GetMaxCoolingSlope()
         {
-            return (2.2);
+            return 2.2;
         }
 
         /// <summary>
@@ -135,14 +135,14 @@ namespace MECore.Limit
         public double GetMaxCoolingSlope(double plateauTemperature)
         {
 
-            IEnumerable<Tuple<SlopeRange, double>> arr;
+            IEnumerable<Tuple<SlopeRange, double>> bands;
             try
             {
-                arr = dictSlopes[variant][fluidQuantity];
+                bands = dictSlopes[variant][fluidQuantity];
             }
             catch (KeyNotFoundException) { throw new ArgumentException("FluidQuantity out of limits."); }
 
-            foreach (Tuple<SlopeRange, double> t in arr)
+            foreach (Tuple<SlopeRange, double> t in bands)
             {
                 if (t.Item1.ContainsValue(plateauTemperature))
                     return t.Item2;
@@ -154,8 +154,8 @@ namespace MECore.Limit
         public double GetMaxHeatingSlope()
         {
             if (variant == Variant.v96)
-                return (4.4);
-            return (5);
+                return 4.4;
+            return 5;
         }
 
         /// <summary>
@@ -164,14 +164,14 @@ namespace MECore.Limit
         /// </summary>
         public double GetLowerRangePlateauTemperature(double plateauTemperature)
         {
-            IEnumerable<Tuple<SlopeRange, double>> arr;
+            IEnumerable<Tuple<SlopeRange, double>> bands;
             try
             {
-                arr = dictSlopes[variant][fluidQuantity];
+                bands = dictSlopes[variant][fluidQuantity];
             }
             catch (KeyNotFoundException) { throw new ArgumentException("FluidQuantity out of limits."); }
 
-            foreach (Tuple<SlopeRange, double> t in arr)
+            foreach (Tuple<SlopeRange, double> t in bands)
             {
                 if (t.Item1.ContainsValue(plateauTemperature))
                     return t.Item1.GetFrom();
@@ -185,13 +185,13 @@ namespace MECore.Limit
         /// </summary>
         public bool IsCoolingToNextEdge(double prePlateauTemperature, double plateauTemperature)
         {
-            IEnumerable<Tuple<SlopeRange, double>> arr;
+            IEnumerable<Tuple<SlopeRange, double>> bands;
             try {
-                arr = dictSlopes[variant][fluidQuantity];
+                bands = dictSlopes[variant][fluidQuantity];
             } 
             catch (KeyNotFoundException) { throw new ArgumentException("FluidQuantity out of limits."); }
 
-            foreach (Tuple<SlopeRange, double> t in arr)
+            foreach (Tuple<SlopeRange, double> t in bands)
             {
                 if ((t.Item1.ContainsValue(plateauTemperature)) && (t.Item1.GetTo() == prePlateauTemperature))
                     return true;

@@ -48,7 +48,7 @@ namespace MECore.Methods
 		private Plate _plate;
 		private Fluid _fluidQuantity;
 		private bool _postHeating;
-		private double _startBlockTemperture;
+		private double _startBlockTemperature;
 		private byte _startLidTemperature;
 		private List<Step> _steps;
 		private List<PID> _pidSet;
@@ -125,7 +125,7 @@ namespace MECore.Methods
 			Step targetStep = null;
 			var s = sender as Step;
 
-			var idx = _steps.IndexOf((Step)sender) + 1;
+			var idx = _steps.IndexOf(s) + 1;
 
 			if (eventArgs.GoToNumber > 0)
 			{
@@ -143,7 +143,7 @@ namespace MECore.Methods
 
 				// A loop may only jump back to the source step itself or to an earlier step, never
 				// forward.
-				if (eventArgs.GoToNumber > _steps.IndexOf((Step)sender) + 1)
+				if (eventArgs.GoToNumber > idx)
 					throw new LoopException($"Step {idx}:\nGoTo jump forward.");
 
 				// The source step's plateau must equal the target's pre-plateau, so the block
@@ -236,10 +236,10 @@ namespace MECore.Methods
 									}
 									var stepAmount = _steps[j].StepCount();
 
-									var old1 = counter;
+									var formerCounter = counter;
 									counter += stepAmount;
 
-									if (desiredStep > old1 && desiredStep <= counter)
+									if (desiredStep > formerCounter && desiredStep <= counter)
 									{
 										stepValue = j + 1;
 										break;
@@ -296,7 +296,7 @@ namespace MECore.Methods
 		{
 			foreach (var step in Steps)
 			{
-				var foo = step.Number;
+				var number = step.Number;
 			}
 		}
 
@@ -446,7 +446,7 @@ namespace MECore.Methods
 
 		/// <summary>
 		/// Property to Access the Variant
-		/// v96 or c384
+		/// v96 or v384
 		/// </summary>
 		public Variant Variant
 		{
@@ -474,7 +474,7 @@ namespace MECore.Methods
 						//correct steps if gel is switched between 96 and 384
 						try
 						{
-							_limits.StepLimit.Variant_ = value;
+							_limits.StepLimit.Variant = value;
 							// Re-runs the step change handler so the charts and duration reflect
 							// the new limits.
 							Step_OnPropertyValueChanged(this, new Steps.PropertyValueChangedEventArgs(""));
@@ -484,14 +484,14 @@ namespace MECore.Methods
 							// The limits threw for the new variant; the old variant is restored in
 							// both the field and the limits.
 							_variant = old;
-							_limits.StepLimit.Variant_ = old;
+							_limits.StepLimit.Variant = old;
 							Step_OnPropertyValueChanged(this, new Steps.PropertyValueChangedEventArgs(""));
 						}
 						//correct the time is exceed maximum
 						if (MethodDuration > TimeSpan.FromHours(16))
 						{
 							_variant = old;
-							_limits.StepLimit.Variant_ = old;
+							_limits.StepLimit.Variant = old;
 						}
 					}
 
@@ -560,20 +560,20 @@ namespace MECore.Methods
 						//correct steps if gel is switched between Non Gel, and Gel
 						try
 						{
-							_limits.StepLimit.Fluid_ = value;
+							_limits.StepLimit.FluidQuantity = value;
 							Step_OnPropertyValueChanged(this, new Steps.PropertyValueChangedEventArgs(""));
 						}
 						catch (InvalidOperationException)
 						{
 							_fluidQuantity = old;
-							_limits.StepLimit.Fluid_ = old;
+							_limits.StepLimit.FluidQuantity = old;
 							Step_OnPropertyValueChanged(this, new Steps.PropertyValueChangedEventArgs(""));
 						}
 						//correct the time is exceed maximum
 						if (MethodDuration > TimeSpan.FromHours(16))
 						{
 							_fluidQuantity = old;
-							_limits.StepLimit.Fluid_ = old;
+							_limits.StepLimit.FluidQuantity = old;
 						}
 					}
 				}
@@ -608,7 +608,7 @@ namespace MECore.Methods
 		/// </summary>
 		public double StartBlockTemperature
 		{
-			get { return _startBlockTemperture; }
+			get { return _startBlockTemperature; }
 			set
 			{
 				// During deserialization the value is stored unchecked. Setting
@@ -616,7 +616,7 @@ namespace MECore.Methods
 				// into this setter.
 				if (isSerializer == true)
 				{
-					_startBlockTemperture = value;
+					_startBlockTemperature = value;
 					StartTemperature.Temperature = value;
 					_stepList.ChangeStartMountTemperature(value);
 					return;
@@ -631,14 +631,14 @@ namespace MECore.Methods
 				if (EditorMode == Mode.expert)
 					return;
 
-				if (_startBlockTemperture != value)
+				if (_startBlockTemperature != value)
 				{
 					// At most two decimal places are accepted, e.g. 94.55 passes and 94.555
 					// throws.
 					if (CountDigitsAfterDecimal(value) > 2)
 						throw new ArgumentException("Decimal places greater two.");
 
-					_startBlockTemperture = value;
+					_startBlockTemperature = value;
 					OnChanged?.Invoke(this);
 					_stepList.ChangeStartMountTemperature(value);
 					_stepList.UpdateCharts();
@@ -876,16 +876,8 @@ namespace MECore.Methods
 			else
 				throw new InvalidOperationException("Max step count exceeded.");
 
-			Step step = null;
-			try
-			{
-				step = new VStep(this, plateauTemperature, plateauTime, prePlateau,
+			Step step = new VStep(this, plateauTemperature, plateauTime, prePlateau,
 								 _limits.PlateauLimit, _limits.StepLimit, goTo, loop, pidNumber, StartLidTemperature);
-			}
-			catch (Exception)
-			{
-				throw;
-			}
 
 			step.OnGoToNumberChanged += Step_OnGoToNumberChanged;
 			step.OnPropertyValueChanged += Step_OnPropertyValueChanged;
@@ -1107,21 +1099,13 @@ namespace MECore.Methods
 			else
 				throw new InvalidOperationException("max step count exceeded");
 			// Unlike AddVStep, the room check here uses the top-level count.
-			Step step;
-			try
-			{
-				step = new MStep(this, plateauTemperature, plateauTime, prePlateau, slope,
+			MStep step = new MStep(this, plateauTemperature, plateauTime, prePlateau, slope,
 								 _limits.PlateauLimit, _limits.StepLimit, pidNumber, lidTemperature);
-			}
-			catch (Exception)
-			{
-				throw;
-			}
 
 			step.OnGoToNumberChanged += Step_OnGoToNumberChanged;
 			step.OnPropertyValueChanged += Step_OnPropertyValueChanged;
 
-			((MStep)step).PlateauTimeOnChanged += MStep_PlateauTimeOnChanged;
+			step.PlateauTimeOnChanged += MStep_PlateauTimeOnChanged;
 
 			_steps.Add(step);
 
@@ -1177,13 +1161,13 @@ namespace MECore.Methods
 				prePlateau = _steps[_steps.Count - 1].Plateau;
 			else
 				throw new InvalidOperationException("max step count exceeded");
-			Step step = new MStep(this, plateauTemperature, plateauTime, prePlateau, slope,
+			MStep step = new MStep(this, plateauTemperature, plateauTime, prePlateau, slope,
 								  _limits.PlateauLimit, _limits.StepLimit, pidNumber, lidTemperature);
 
 			step.OnGoToNumberChanged += Step_OnGoToNumberChanged;
 			step.OnPropertyValueChanged += Step_OnPropertyValueChanged;
 
-			((MStep)step).PlateauTimeOnChanged += MStep_PlateauTimeOnChanged;
+			step.PlateauTimeOnChanged += MStep_PlateauTimeOnChanged;
 
 			_steps.Add(step);
 			MStep_PlateauTimeOnChanged(null, null);
@@ -1242,7 +1226,7 @@ namespace MECore.Methods
 								 _limits.PlateauLimit, _limits.StepLimit, pidNumber, lidTemperature);
 			step.OnGoToNumberChanged += Step_OnGoToNumberChanged;
 			step.OnPropertyValueChanged += Step_OnPropertyValueChanged;
-			((MStep)step).PlateauTimeOnChanged += MStep_PlateauTimeOnChanged;
+			step.PlateauTimeOnChanged += MStep_PlateauTimeOnChanged;
 
 			_steps.Insert(stepIdx, step);
 
@@ -1507,14 +1491,7 @@ namespace MECore.Methods
 				else
 					prevPlateau = _steps[index - 1].Plateau;
 
-				try
-				{
-					_steps[index + 1].FixPrePlateaus(prevPlateau);
-				}
-				catch (Exception)
-				{
-					throw;
-				}
+				_steps[index + 1].FixPrePlateaus(prevPlateau);
 
 				_steps[index].Dispose();
 				_steps.RemoveAt(index);
@@ -1616,10 +1593,6 @@ namespace MECore.Methods
 			}
 			catch (ArgumentOutOfRangeException)
 			{ }
-			catch (InvalidOperationException)
-			{
-				throw;
-			}
 		}
 
 		private void ConsolidateLidTemperature(byte temperature)
@@ -1838,7 +1811,7 @@ namespace MECore.Methods
 
 		protected virtual void Dispose(bool disposing)
 		{
-			if ((disposedValue == false))
+			if (disposedValue == false)
 			{
 				_steps.ForEach(x =>
 				{
@@ -1885,17 +1858,12 @@ namespace MECore.Methods
 
 			using (Stream s = new MemoryStream())
 			{
-				using (StreamReader reader = new StreamReader(s))
+				using (XmlTextWriter xtw = new NoTypeXMLTextWriter(s, Encoding.UTF8))
 				{
-					using (XmlTextWriter xtw = new NoTypeXMLTextWriter(s, Encoding.UTF8))
-					{
-						serializer.Serialize(xtw, this, xmlNamespaces);
-						s.Position = 0;
-						reader.ReadToEnd();
-						// The stream is rewound so the hash covers the whole document.
-						s.Position = 0;
-						hashbytes = SHA256.Create().ComputeHash(s);
-					}
+					serializer.Serialize(xtw, this, xmlNamespaces);
+					// The stream is rewound so the hash covers the whole document.
+					s.Position = 0;
+					hashbytes = SHA256.Create().ComputeHash(s);
 				}
 			}
 			return GetBytesToString(hashbytes);

@@ -335,7 +335,7 @@ namespace MECore.Methods
 
             // Methods are checked in parallel, so this delegate must touch only its own item; the
             // first exception surfaces wrapped in an AggregateException.
-            Action<Method> os = delegate(Method item)
+            Action<Method> checkAndInitialize = delegate(Method item)
                                 {
                                     if (item.Extension == null)
                                     {
@@ -385,7 +385,7 @@ namespace MECore.Methods
                                     item.Initialize(new Limits(item.Variant, item.FluidQuantity, 99, 4, 115, 30));
                                 };
 
-            Parallel.ForEach(methodSet.Methods, os);
+            Parallel.ForEach(methodSet.Methods, checkAndInitialize);
 
             foreach (PreMethod preMethod in methodSet.PreMethods)
             {

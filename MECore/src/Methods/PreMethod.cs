@@ -342,26 +342,19 @@ namespace MECore.Methods
 
             using (Stream stream = new MemoryStream())
             {
-                using (StreamReader reader = new StreamReader(stream))
+                using (XmlTextWriter writer = new NoTypeXMLTextWriter(stream, Encoding.UTF8))
                 {
-                    using (XmlTextWriter writer = new NoTypeXMLTextWriter(stream, Encoding.UTF8))
-                    {
-                        serializer.Serialize(writer, this, ns);
-                        stream.Position = 0;
-                        reader.ReadToEnd();
+                    serializer.Serialize(writer, this, ns);
 
-                        // ReadToEnd moved the position to the end, so it is reset before hashing.
-                        stream.Position = 0;
-                        var sha256 = SHA256.Create();
+                    // The stream is rewound so the hash covers the whole document.
+                    stream.Position = 0;
+                    var sha256 = SHA256.Create();
 
-                        ret = sha256.ComputeHash(stream);
-                    }
+                    ret = sha256.ComputeHash(stream);
                 }
             }
 
-            var conv = GetBytesToString(ret);
-
-            return conv;
+            return GetBytesToString(ret);
         }
 
         internal static string GetBytesToString (byte[] value)
@@ -378,24 +371,24 @@ namespace MECore.Methods
                 ChartMount.Add(new ChartPoint() { Xvalue = 0.0, Yvalue = 15.0 });
                 // Ramp at 0.3 degrees per second from 15 degrees: the time to reach the target is
                 // the difference times 10/3. Example: target 95 gives 80 * 3.333 = 266.7 s.
-                var tmount2 = Math.Abs(TargetBlockTemperature - 15.0) * 3.3333333333333335;
-                if (tmount2 <= CalcPreMethodDuration(TargetLidTemperature).TotalSeconds)
+                var timeToTarget = Math.Abs(TargetBlockTemperature - 15.0) * 3.3333333333333335;
+                if (timeToTarget <= CalcPreMethodDuration(TargetLidTemperature).TotalSeconds)
                 {
-                    ChartMount.Add(new ChartPoint() { Xvalue = tmount2, Yvalue = TargetBlockTemperature });
+                    ChartMount.Add(new ChartPoint() { Xvalue = timeToTarget, Yvalue = TargetBlockTemperature });
                     ChartMount.Add(new ChartPoint() { Xvalue = CalcPreMethodDuration(TargetLidTemperature).TotalSeconds, Yvalue = TargetBlockTemperature });
                 }
                 else
                 {
                     // The block cannot reach the target within the warm-up time, so the curve ends
                     // at 15 + 0.3 * duration. Example: 90 s gives 42 degrees.
-                    var mountTemp = (((double)CalcPreMethodDuration(TargetLidTemperature).TotalSeconds) * 0.3) + (15.0);
+                    var mountTemp = (CalcPreMethodDuration(TargetLidTemperature).TotalSeconds * 0.3) + 15.0;
                     ChartMount.Add(new ChartPoint() { Xvalue = CalcPreMethodDuration(TargetLidTemperature).TotalSeconds, Yvalue = mountTemp });
                 }
 
                 ChartMount.Notify();
                 #region Mount2
                 ChartMount2.Clear();
-                if (tmount2 <= CalcPreMethodDuration(TargetLidTemperature).TotalSeconds)
+                if (timeToTarget <= CalcPreMethodDuration(TargetLidTemperature).TotalSeconds)
                 {
                     double chartPoint2 = CalcPreMethodDuration(TargetLidTemperature).TotalSeconds;
                     // Plateau segment drawn from 1% to 10% past the end of the warm-up time.
@@ -405,10 +398,10 @@ namespace MECore.Methods
                 }
                 else
                 {
-                    var mountTemp2 = (((double)CalcPreMethodDuration(TargetLidTemperature).TotalSeconds) * 0.3) + (15.0);
-                    double ct2 = CalcPreMethodDuration(TargetLidTemperature).TotalSeconds;
-                    ChartMount2.Add(new ChartPoint() { Xvalue = (ct2 + (ct2 / 100.0)), Yvalue = mountTemp2 });
-                    ChartMount2.Add(new ChartPoint() { Xvalue = ct2 + (ct2 / 10.0), Yvalue = mountTemp2 });
+                    var mountTemp2 = (CalcPreMethodDuration(TargetLidTemperature).TotalSeconds * 0.3) + 15.0;
+                    double chartPoint2 = CalcPreMethodDuration(TargetLidTemperature).TotalSeconds;
+                    ChartMount2.Add(new ChartPoint() { Xvalue = (chartPoint2 + (chartPoint2 / 100.0)), Yvalue = mountTemp2 });
+                    ChartMount2.Add(new ChartPoint() { Xvalue = chartPoint2 + (chartPoint2 / 10.0), Yvalue = mountTemp2 });
                 }
                 ChartMount2.Notify();
                 #endregion Mount2

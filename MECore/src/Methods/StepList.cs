@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using MECore.Chart;
 using MECore.Steps;
@@ -21,9 +20,9 @@ namespace MECore.Methods
 		private double _startTemp;
 		private byte _startLidTemp;
 
-		private NotifyList<ChartPoint> points0;
-		private NotifyList<ChartPoint> points1;
-		private NotifyList<ChartPoint> points2;
+		private NotifyList<ChartPoint> pointsVirtual;
+		private NotifyList<ChartPoint> pointsReal;
+		private NotifyList<ChartPoint> pointsOvershootReal;
 		private NotifyList<ChartPoint> pointsLid;
 		private NotifyList<ChartPoint>[] points;
 
@@ -56,12 +55,12 @@ namespace MECore.Methods
 			_stepWrapper = stepWrapper;
 			_MAX_STEPS = maxSteps;
 
-			points0 = new NotifyList<ChartPoint>(_updateLock);
-			points1 = new NotifyList<ChartPoint>(_updateLock);
-			points2 = new NotifyList<ChartPoint>(_updateLock);
+			pointsVirtual = new NotifyList<ChartPoint>(_updateLock);
+			pointsReal = new NotifyList<ChartPoint>(_updateLock);
+			pointsOvershootReal = new NotifyList<ChartPoint>(_updateLock);
 			pointsLid = new NotifyList<ChartPoint>(_updateLock);
 
-			points = new NotifyList<ChartPoint>[] { points0, points1, points2, pointsLid };
+			points = new NotifyList<ChartPoint>[] { pointsVirtual, pointsReal, pointsOvershootReal, pointsLid };
 		}
 
 		/// <summary>
@@ -205,44 +204,39 @@ namespace MECore.Methods
 
 				if (steps.Count == 0)
 				{
-					points0.Clear();
-					points1.Clear();
-					points2.Clear();
+					pointsVirtual.Clear();
+					pointsReal.Clear();
+					pointsOvershootReal.Clear();
 					pointsLid.Clear();
 
-					points0.Notify();
-					points1.Notify();
-					points2.Notify();
+					pointsVirtual.Notify();
+					pointsReal.Notify();
+					pointsOvershootReal.Notify();
 					pointsLid.Notify();
 					return;
 				}
 
 				// Build step graph
-
-				Stopwatch sw1 = Stopwatch.StartNew();
 				_stepGraph = new Step[_MAX_STEPS];
 				_preTemp = _startTemp;
 				_stepCounter = 0;
 				_realStepCounter = 0;
 				BuildSteps(steps, 1, steps.Count, true);
-				TimeSpan elapsed = sw1.Elapsed;
-
-				Stopwatch sw = Stopwatch.StartNew();
 
 				// Init chart points
-				points0.Clear();
+				pointsVirtual.Clear();
 				// Each graph entry adds two points (plateau start and end), plus one for the
 				// origin; the other series size by the expanded count.
-				points0.Capacity = 2 * _stepCounter + 1;
-				points0.Add(new ChartPoint { Xvalue = 0, Yvalue = _startTemp });
+				pointsVirtual.Capacity = 2 * _stepCounter + 1;
+				pointsVirtual.Add(new ChartPoint { Xvalue = 0, Yvalue = _startTemp });
 
-				points1.Clear();
-				points1.Capacity = 2 * _realStepCounter + 1;
-				points1.Add(new ChartPoint { Xvalue = 0, Yvalue = _startTemp });
+				pointsReal.Clear();
+				pointsReal.Capacity = 2 * _realStepCounter + 1;
+				pointsReal.Add(new ChartPoint { Xvalue = 0, Yvalue = _startTemp });
 
-				points2.Clear();
-				points2.Capacity = 2 * _realStepCounter + 1;
-				points2.Add(new ChartPoint { Xvalue = 0, Yvalue = _startTemp });
+				pointsOvershootReal.Clear();
+				pointsOvershootReal.Capacity = 2 * _realStepCounter + 1;
+				pointsOvershootReal.Add(new ChartPoint { Xvalue = 0, Yvalue = _startTemp });
 
 				pointsLid.Clear();
 				pointsLid.Capacity = 2 * _realStepCounter + 1;
@@ -285,9 +279,8 @@ namespace MECore.Methods
 				/*  totalStepT |plateau |totalStepT*/
 
 				double totalThermocyclerTime = 0;
-				// Despite its name, this value accumulates seconds on the time axis for the
-				// overshoot and lid series.
-				double currentTotalLidTemperature = 0;
+				// Seconds on the time axis for the overshoot and lid series.
+				double totalOvershootLidTime = 0;
 
 				for (int i = 0; i < _stepCounter; i++)
 				{
@@ -296,7 +289,7 @@ namespace MECore.Methods
 
 					// Labels and annotations are left out once the expanded count passes 500,
 					// which keeps large charts light.
-					points0.Add(new ChartPoint
+					pointsVirtual.Add(new ChartPoint
 					{
 						Xvalue = shapes[0].ShapeTuple.plateauX + startTime,
 						Yvalue = shapes[0].ShapeTuple.plateauT,
@@ -310,7 +303,7 @@ namespace MECore.Methods
 						AnnotationValue = _realStepCounter <= 500 ? shapes[0].ShapeTuple.slope.ToString() : null,
 						Tag = _stepGraph[i].Tag
 					});
-					points0.Add(new ChartPoint
+					pointsVirtual.Add(new ChartPoint
 					{
 						Xvalue = shapes[0].ShapeTuple.plateauX + startTime +
 						         shapes[0].ShapeTuple.totalPlateauD,
@@ -321,7 +314,6 @@ namespace MECore.Methods
 					// the other series add up every shape.
 					startTime += shapes[0].ShapeTuple.totalStepD;
 
-					step = _stepGraph[i];
 					var stepShapeTuples = step is VStep ? osStepShapes[step] : stepShapes[step];
 
 					for (int j = 0; j < stepShapeTuples.Count(); j++)
@@ -338,14 +330,13 @@ namespace MECore.Methods
 								: null
 						};
 
-						points1.Add(chartPoint);
+						pointsReal.Add(chartPoint);
 
-						points1.Add(new ChartPoint { Xvalue = chartPoint.Xvalue + shapeTup.totalPlateauD, Yvalue = chartPoint.Yvalue });
+						pointsReal.Add(new ChartPoint { Xvalue = chartPoint.Xvalue + shapeTup.totalPlateauD, Yvalue = chartPoint.Yvalue });
 
 						totalThermocyclerTime += shapeTup.totalStepD;
 					}
 
-					step = _stepGraph[i];
 					var shapeTuples = step is VStep ? osStepShapes[step] : stepShapes[step];
 
 					for (int j = 0; j < shapeTuples.Count(); j++)
@@ -355,55 +346,52 @@ namespace MECore.Methods
 
 						ChartPoint chartPoint = new ChartPoint
 						{
-							Xvalue = shapeTup.plateauX + currentTotalLidTemperature,
+							Xvalue = shapeTup.plateauX + totalOvershootLidTime,
 							Yvalue = shapeTup.plateauT
 						};
 
-						points2.Add(chartPoint);
+						pointsOvershootReal.Add(chartPoint);
 						// Each shape draws an overshoot pulse: rise over osPlateauX1, hold for
 						// osPlateauD, fall over osPlateauX2, then the plateau end.
-						points2.Add(new ChartPoint
+						pointsOvershootReal.Add(new ChartPoint
 						{
 							Xvalue = chartPoint.Xvalue + shapeTup.osPlateauX1,
 							Yvalue = chartPoint.Yvalue + shapeTup.osPlateauT
 						});
 
-						points2.Add(new ChartPoint
+						pointsOvershootReal.Add(new ChartPoint
 						{
 							Xvalue = chartPoint.Xvalue + shapeTup.osPlateauX1 + shapeTup.osPlateauD,
 							Yvalue = chartPoint.Yvalue + shapeTup.osPlateauT
 						});
 
-						points2.Add(new ChartPoint
+						pointsOvershootReal.Add(new ChartPoint
 						{
 							Xvalue = chartPoint.Xvalue + shapeTup.osPlateauX1 + shapeTup.osPlateauD + shapeTup.osPlateauX2,
 							Yvalue = chartPoint.Yvalue
 						});
 
-						points2.Add(new ChartPoint
+						pointsOvershootReal.Add(new ChartPoint
 						{
 							Xvalue = chartPoint.Xvalue + shapeTup.totalPlateauD,
 							Yvalue = chartPoint.Yvalue
 						});
-						currentTotalLidTemperature += shapeTup.totalStepD;
+						totalOvershootLidTime += shapeTup.totalStepD;
 					}
 
 					// The shape loop has already advanced the total by the step's duration, so the
 					// lid segment spans the step that ends there.
-					pointsLid.Add(new ChartPoint { Xvalue = currentTotalLidTemperature - _stepGraph[i].GetDuration().TotalSeconds, Yvalue = _stepGraph[i].LidTemp });
+					pointsLid.Add(new ChartPoint { Xvalue = totalOvershootLidTime - _stepGraph[i].GetDuration().TotalSeconds, Yvalue = _stepGraph[i].LidTemp });
 					pointsLid.Add(new ChartPoint
 					{
-						Xvalue = currentTotalLidTemperature,
+						Xvalue = totalOvershootLidTime,
 						Yvalue = _stepGraph[i].LidTemp
 					});
 				}
 
-				TimeSpan elapsed1 = sw.Elapsed;
-				sw.Stop();
-
-				points0.Notify();
-				points1.Notify();
-				points2.Notify();
+				pointsVirtual.Notify();
+				pointsReal.Notify();
+				pointsOvershootReal.Notify();
 				pointsLid.Notify();
 			}
 		}

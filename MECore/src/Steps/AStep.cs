@@ -24,7 +24,7 @@ namespace MECore.Steps
         /// </summary>
         protected internal void CalcShoot(double plateauTemp, double preplateauTemp, double slope, bool eventArgsSkip)
         {
-            if (Math.Abs(plateauTemp - preplateauTemp) <= (Double)0)
+            if (Math.Abs(plateauTemp - preplateauTemp) <= 0)
             {
                 ResetOvershoot(eventArgsSkip);
                 return;
@@ -35,24 +35,24 @@ namespace MECore.Steps
             {
                 // Heating moves of 5 degrees or less, zero plateau time, slopes of 0.5 or less, or
                 // targets at or below 35 get no overshoot.
-                if (Math.Abs(plateauTemp - preplateauTemp) <= (Double)5)
+                if (Math.Abs(plateauTemp - preplateauTemp) <= 5)
                 {
                     ResetOvershoot(eventArgsSkip);
                     return;
                 }
-                if (PlateauTime == (Double)0)
+                if (PlateauTime == 0)
                 {
                     ResetOvershoot(eventArgsSkip);
                     return;
                 }
                 // This branch reads the Slope property, while the cooling branch reads the slope
                 // argument, so callers that pass a different slope only affect cooling.
-                if (Slope <= (Double)0.5)
+                if (Slope <= 0.5)
                 {
                     ResetOvershoot(eventArgsSkip);
                     return;
                 }
-                if (plateauTemp <= (Double)35)
+                if (plateauTemp <= 35)
                 {
                     ResetOvershoot(eventArgsSkip);
                     return;
@@ -65,7 +65,7 @@ namespace MECore.Steps
                 Double time = 0;
                 // The fitted curve depends on the fluid volume class. An unspecified volume gives
                 // no overshoot.
-                switch (_stepLimits.Fluid_)
+                switch (_stepLimits.FluidQuantity)
                 {
                     case Fluid.unspecified:
                         ResetOvershoot(eventArgsSkip);
@@ -159,17 +159,17 @@ namespace MECore.Steps
                     ResetOvershoot(eventArgsSkip);
                     return;
                 }
-                if (PlateauTime == (Double)0)
+                if (PlateauTime == 0)
                 {
                     ResetOvershoot(eventArgsSkip);
                     return;
                 }
-                if (slope <= (Double)0.5)
+                if (slope <= 0.5)
                 {
                     ResetOvershoot(eventArgsSkip);
                     return;
                 }
-                if (plateauTemp <= (Double)35)
+                if (plateauTemp <= 35)
                 {
                     ResetOvershoot(eventArgsSkip);
                     return;
@@ -178,7 +178,7 @@ namespace MECore.Steps
                 if (temp > 60)
                     temp = 60;
                 Double time = 0;
-                switch (_stepLimits.Fluid_)
+                switch (_stepLimits.FluidQuantity)
                 {
                     case Fluid.unspecified:
                         ResetOvershoot(eventArgsSkip);

@@ -63,14 +63,7 @@ namespace MECore.Steps
         internal void ReCalcOvershoot(double preTemperature)
         {
             CalcShoot(Plateau.Temperature, preTemperature, Slope, false);
-            try
-            {
-                CheckStepDuration();
-            }
-            catch(Exception)
-            {
-                throw;
-            }
+            CheckStepDuration();
             InvokeOnChangedEvent();
         }
 
@@ -207,10 +200,6 @@ namespace MECore.Steps
                 {
                     base.PlateauTime = value;
                 }
-                catch (Exception)
-                {
-                    throw;
-                }
                 finally
                 {
                     // This runs in finally, so the overshoot is recalculated even when the base
@@ -250,7 +239,7 @@ namespace MECore.Steps
             }
         }
 
-        protected override void StepLimits_FluidQuantityChanged(object sender, Limit.LimitsChangedEventArgs e)
+        protected override void StepLimits_LimitsChanged(object sender, Limit.LimitsChangedEventArgs e)
         {
             try
             {
@@ -259,7 +248,7 @@ namespace MECore.Steps
             }
             catch (SlopeException) { e.Cancel = true; }
             PlateauTimeOnChanged?.Invoke(this, null);
-            base.StepLimits_FluidQuantityChanged(sender, e);
+            base.StepLimits_LimitsChanged(sender, e);
         }
 
         #endregion Public section

@@ -77,8 +77,7 @@ namespace MECore.Steps
                 {
                     throw new TemperatureException("Temperature out of specified range.");
                 }
-                var formerValue = plateauTemperature;
-                initializeInvokeValueChanged(value, formerValue);
+                initializeInvokeValueChanged(value, plateauTemperature);
             }
         }
 
@@ -113,46 +112,22 @@ namespace MECore.Steps
         /// </summary>
         public static bool operator <(Plateau lhs, Plateau rhs)
         {
-            bool result = false;
-
-            if (lhs.Temperature < rhs.Temperature)
-            {
-                result = true;
-            }
-            return result;
+            return lhs.Temperature < rhs.Temperature;
         }
 
         public static bool operator >(Plateau lhs, Plateau rhs)
         {
-            bool result = false;
-
-            if (lhs.Temperature > rhs.Temperature)
-            {
-                result = true;
-            }
-            return result;
+            return lhs.Temperature > rhs.Temperature;
         }
 
         public static bool operator <=(Plateau lhs, Plateau rhs)
         {
-            bool result = false;
-
-            if (lhs.Temperature <= rhs.Temperature)
-            {
-                result = true;
-            }
-            return result;
+            return lhs.Temperature <= rhs.Temperature;
         }
 
         public static bool operator >=(Plateau lhs, Plateau rhs)
         {
-            bool result = false;
-
-            if (lhs.Temperature >= rhs.Temperature)
-            {
-                result = true;
-            }
-            return result;
+            return lhs.Temperature >= rhs.Temperature;
         }
 
         #endregion Public section

@@ -75,7 +75,7 @@ namespace MECore.Steps
 
             _method = method;
             _stepLimits = stepLimits;
-            _stepLimits.LimitsChanged += StepLimits_FluidQuantityChanged;
+            _stepLimits.LimitsChanged += StepLimits_LimitsChanged;
 
             Plateau = new Plateau(plateauTemperature, plateauLimits);
             this.PlateauTime = plateauTime;
@@ -202,7 +202,7 @@ namespace MECore.Steps
                 OnPropertyValueChanged(this, new PropertyValueChangedEventArgs(""));
         }
 
-        protected virtual void StepLimits_FluidQuantityChanged(object sender, LimitsChangedEventArgs e)
+        protected virtual void StepLimits_LimitsChanged(object sender, LimitsChangedEventArgs e)
         {
         }
         #endregion
@@ -222,11 +222,9 @@ namespace MECore.Steps
                     return _number;
                 }
 
-                byte retVal;
                 // One-based position taken from the method on every read. Convert.ToByte throws
                 // OverflowException past 255.
-                retVal = Convert.ToByte(_method.GetRealStepIdx(this) + 1);
-                _number = retVal;
+                _number = Convert.ToByte(_method.GetRealStepIdx(this) + 1);
 
                 return _number;
             }
@@ -342,7 +340,7 @@ namespace MECore.Steps
                             // every failure leaves the former temperature in place.
                             try
                             {
-                                if ((_method.MethodDuration) > TimeSpan.FromHours(16))
+                                if (_method.MethodDuration > TimeSpan.FromHours(16))
                                 {
                                     _plateauTemperature = formerPlateauTemperature;
                                     throw new InvalidOperationException("Max duration exceeded");
@@ -590,23 +588,16 @@ namespace MECore.Steps
                     {
                         byte formerGoToNumber = _goToNumber;
                         TimeSpan methodDuration;
-                        try
-                        {
-                            // Subscribers turn the one-based number into the target step.
-                            Step newTargetStep = OnGoToNumberChanged(this, new GTNEventArgs(value));
+                        // Subscribers turn the one-based number into the target step.
+                        Step newTargetStep = OnGoToNumberChanged(this, new GTNEventArgs(value));
 
-                            //remove loop-connection of now unused target step
-                            if (LoopTargetStep != null)
-                                LoopTargetStep.LoopSourceStep = null;
+                        //remove loop-connection of now unused target step
+                        if (LoopTargetStep != null)
+                            LoopTargetStep.LoopSourceStep = null;
 
-                            //assign loop-connection of target step to this
-                            LoopTargetStep = newTargetStep;
-                            LoopTargetStep.LoopSourceStep = this;
-                        }
-                        catch (InvalidOperationException)
-                        {
-                            throw;
-                        }
+                        //assign loop-connection of target step to this
+                        LoopTargetStep = newTargetStep;
+                        LoopTargetStep.LoopSourceStep = this;
 
                         // Keeps only the step's own plateau; retargeting an existing loop does not
                         // overwrite it with the previous target's plateau.
@@ -810,13 +801,9 @@ namespace MECore.Steps
                 if (_plateau != null)
                 {
                     _plateau.OnChanged += Plateau_OnValueChanged;
-                    try
-                    {
-                        // May throw for the step limits; the new plateau stays assigned and
-                        // subscribed when it does.
-                        PlateauTemperature = value.Temperature;
-                    }
-                    catch (ArgumentException) { throw; }
+                    // May throw for the step limits; the new plateau stays assigned and
+                    // subscribed when it does.
+                    PlateauTemperature = value.Temperature;
                 }
             }
         }
@@ -1172,7 +1159,7 @@ namespace MECore.Steps
                 if (disposing)
                 {
                     if (_stepLimits != null)
-                        _stepLimits.LimitsChanged -= StepLimits_FluidQuantityChanged;
+                        _stepLimits.LimitsChanged -= StepLimits_LimitsChanged;
                     if (_prePlateau != null)
                         _prePlateau.OnChanged -= PrePlateau_OnValueChanged;
                     if (_plateau != null)

@@ -7,16 +7,16 @@ namespace MECore.Steps
     {
         TStep() : base() { }
 
-        public TStep(Method method, Plateau platau, double plateauTime, Plateau prePlateau)
-            : base(method, platau, plateauTime, prePlateau)
+        public TStep(Method method, Plateau plateau, double plateauTime, Plateau prePlateau)
+            : base(method, plateau, plateauTime, prePlateau)
         { }
 
         /// <summary>
         /// Writes the overshoot fields directly, skipping the zero and negative checks and raising
         /// no events.
         /// </summary>
-        public TStep(Method method, Plateau platau, double plateauTime, Plateau prePlateau, double overshootSlope1, double overshootSlope2, double overshootTotalDuration)
-            : base(method, platau, plateauTime, prePlateau)
+        public TStep(Method method, Plateau plateau, double plateauTime, Plateau prePlateau, double overshootSlope1, double overshootSlope2, double overshootTotalDuration)
+            : base(method, plateau, plateauTime, prePlateau)
         {
             _overShootSlope1 = overshootSlope1;
             _overShootSlope2 = overshootSlope2;

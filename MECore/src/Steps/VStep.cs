@@ -35,7 +35,7 @@ namespace MECore.Steps
                 BuildRealStep(PrePlateau.Temperature, PrePlateau.Temperature);
                 // The reported slope is the average over the whole descent. For example, 95 to 50
                 // taking 30 s of slope time gives 1.5.
-                this.Slope = Math.Round(Math.Abs(((double)PlateauTemperature - PrePlateau.Temperature) / (double)GetSlopeTime()), 2);
+                this.Slope = Math.Round(Math.Abs((PlateauTemperature - PrePlateau.Temperature) / GetSlopeTime()), 2);
             }
             try
             {
@@ -57,12 +57,9 @@ namespace MECore.Steps
             {
                 return base.Slope;
             }
-            set {
-                 try
-                {
-                    base.Slope = value;
-                }
-                catch (ArgumentException) { throw; }
+            set
+            {
+                base.Slope = value;
             }
         }
         /// <summary>
@@ -188,15 +185,11 @@ namespace MECore.Steps
                 // a single step.
                 if (_realSteps != null)
                 {
-                    Slope = Math.Round(Math.Abs(((double)Plateau.Temperature - PrePlateau.Temperature) / (double)GetSlopeTime()), 2);
+                    Slope = Math.Round(Math.Abs((Plateau.Temperature - PrePlateau.Temperature) / GetSlopeTime()), 2);
                 }
                 else
                 {
-                    try
-                    {
-                        Slope = _stepLimits.GetMaxCoolingSlope(newPlateau.Temperature);
-                    }
-                    catch (Exception) { throw; }
+                    Slope = _stepLimits.GetMaxCoolingSlope(newPlateau.Temperature);
                 }
             }
         }
@@ -224,7 +217,7 @@ namespace MECore.Steps
                     BuildRealStep(PrePlateau.Temperature, PrePlateau.Temperature);
                     if (_realSteps != null)
                     {
-                        Slope = Math.Round(Math.Abs(((double)Plateau.Temperature - PrePlateau.Temperature) / (double)GetSlopeTime()), 2);
+                        Slope = Math.Round(Math.Abs((Plateau.Temperature - PrePlateau.Temperature) / GetSlopeTime()), 2);
                     }
                     else
                         Slope = _stepLimits.GetMaxCoolingSlope(Plateau.Temperature);
@@ -274,7 +267,7 @@ namespace MECore.Steps
                 // A zero hold time is rejected for this step type.
                 if (value == 0)
                     throw new ArgumentException(string.Format("Step {0}:\n{1}", Number, "Value 0 is not allowed."), "PlateauTime"); 
-                var temp = base.PlateauTime;
+                var formerPlateauTime = base.PlateauTime;
                 base.PlateauTime = value;
                 if (_realSteps != null)
                 {
@@ -284,7 +277,7 @@ namespace MECore.Steps
                     // and then it throws.
                     if (_method.MethodDuration >= TimeSpan.FromHours(16))
                     {
-                        _plateauTime = temp;
+                        _plateauTime = formerPlateauTime;
                         CheckPlateau(Plateau);
                         InvokeOnChangedEvent();
                         throw new InvalidOperationException("max duration exceeded");
@@ -338,10 +331,10 @@ namespace MECore.Steps
         internal IEnumerable<Shape> GetStepShape()
         {      
             if (_realSteps == null)
-                return (base.GetStepShape());
+                return base.GetStepShape();
             List<Shape> shapes = new List<Shape>();
             foreach (Step s in _realSteps)
-                shapes.AddRange((s.GetStepShape()));
+                shapes.AddRange(s.GetStepShape());
             return shapes;
         }
 
@@ -364,14 +357,14 @@ namespace MECore.Steps
             return _realSteps;
         }
 
-        protected override void StepLimits_FluidQuantityChanged(object sender, LimitsChangedEventArgs e)
+        protected override void StepLimits_LimitsChanged(object sender, LimitsChangedEventArgs e)
         {
             try
             {
                 CheckPlateau(Plateau);
             }
             catch (Exception) { e.Cancel = true; }
-            base.StepLimits_FluidQuantityChanged(sender, e);
+            base.StepLimits_LimitsChanged(sender, e);
         }
     }
 }

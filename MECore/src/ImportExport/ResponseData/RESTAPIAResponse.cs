@@ -20,7 +20,7 @@ namespace MECore.ImportExport.ResponseData
         </Response>
     */
 
-    public abstract class AStandardardResponse
+    public abstract class AStandardResponse
     {
         /// <summary>
         /// Location of the Schema.
