@@ -15,22 +15,22 @@ namespace MethodEditor
         bool annotations = true;
         bool enableEdit = false;
 
-        ContextMenu cm;
+        ContextMenu contextMenu;
 
         /// <summary>
         /// These fixed colours are kept in fields because hiding a curve from the legend overwrites
         /// Series.Color with Transparent. The legend click restores the colour from here.
         /// </summary>
-        Color color1 = Color.FromArgb(65, 140, 240);
-        Color color2 = Color.FromArgb(252, 180, 65);
-        Color color3 = Color.FromArgb(223, 58, 2);
-        Color color4 = Color.FromArgb(5, 100, 146);
+        Color colorMount = Color.FromArgb(65, 140, 240);
+        Color colorLid = Color.FromArgb(252, 180, 65);
+        Color colorOvershoot = Color.FromArgb(223, 58, 2);
+        Color colorReal = Color.FromArgb(5, 100, 146);
 
         /// <summary>
         /// One form is reused for every fullscreen switch. Exiting hides it instead of closing it,
         /// because closing a form opened with Show disposes it.
         /// </summary>
-        Form fs = new Form();
+        Form fullscreenForm = new Form();
 
         internal event EventHandler EnterFullscreen;
         internal event EventHandler ExitFullscreen;
@@ -38,7 +38,7 @@ namespace MethodEditor
         internal event EventHandler DurationChanged;
         internal event EventHandler<DataPointMovedEventArgs> DataPointMoved;
 
-        private DataPoint _dp;
+        private DataPoint _draggedPoint;
 
         private const string SERIES_PRE_MOUNT = "SeriesPreMethodMount";
         private const string SERIES_PRE_MOUNT_POST = "SeriesPreMethodMount2";
@@ -66,15 +66,15 @@ namespace MethodEditor
         {
             InitializeComponent();
 
-            fs.Icon = icon;
+            fullscreenForm.Icon = icon;
 
-            cm = new ContextMenu();
-            cm.MenuItems.Add(new MenuItem("Fullscreen", ControlChart_FullscreenClick));
-            cm.MenuItems.Add(new MenuItem("-"));
-            cm.MenuItems.Add(new MenuItem("Restore Default Zoom", ResetZoom));
-            cm.MenuItems.Add(new MenuItem("Copy", ControlChart_CopyClick));
-            cm.MenuItems.Add(new MenuItem("-"));
-            this.ContextMenu = cm;
+            contextMenu = new ContextMenu();
+            contextMenu.MenuItems.Add(new MenuItem("Fullscreen", ControlChart_FullscreenClick));
+            contextMenu.MenuItems.Add(new MenuItem("-"));
+            contextMenu.MenuItems.Add(new MenuItem("Restore Default Zoom", ResetZoom));
+            contextMenu.MenuItems.Add(new MenuItem("Copy", ControlChart_CopyClick));
+            contextMenu.MenuItems.Add(new MenuItem("-"));
+            this.ContextMenu = contextMenu;
 
             chartPreMethods.MouseDown += ChartPreMethods_MouseDown;
 
@@ -98,7 +98,7 @@ namespace MethodEditor
 
             series6.ChartType = SeriesChartType.Line;
             series6.Palette = ChartColorPalette.None;
-            series6.Color = color1;
+            series6.Color = colorMount;
             series6.BorderWidth = 6;
             series6.LabelForeColor = Color.DimGray;
 
@@ -126,7 +126,7 @@ namespace MethodEditor
 
             series8.ChartType = SeriesChartType.Line;
             series8.Palette = ChartColorPalette.None;
-            series8.Color = color2;
+            series8.Color = colorLid;
             series8.BorderDashStyle = ChartDashStyle.Solid;
             series8.BorderWidth = 3;
             series8.LabelForeColor = Color.DimGray;
@@ -142,7 +142,7 @@ namespace MethodEditor
 
             series9.ChartType = SeriesChartType.Line;
             series9.Palette = ChartColorPalette.None;
-            series9.Color = color2;
+            series9.Color = colorLid;
             series9.BorderDashStyle = ChartDashStyle.Dash;
             series9.BorderWidth = 3;
             series9.LabelForeColor = Color.DimGray;
@@ -163,7 +163,7 @@ namespace MethodEditor
 
             series4.ChartType = SeriesChartType.Line;
             series4.Palette = ChartColorPalette.None;
-            series4.Color = color1;
+            series4.Color = colorMount;
             series4.BorderWidth = 6;
             series4.LabelForeColor = Color.DimGray;
 
@@ -174,7 +174,7 @@ namespace MethodEditor
             Series series5 = new Series(SERIES_V_POST);
             series5.ChartType = SeriesChartType.Line;
             series5.Palette = ChartColorPalette.None;
-            series5.Color = color1;
+            series5.Color = colorMount;
             series5.BorderDashStyle = ChartDashStyle.Dash;
             series5.BorderWidth = 6;
             series5.LabelForeColor = Color.DimGray;
@@ -190,7 +190,7 @@ namespace MethodEditor
 
             series2.ChartType = SeriesChartType.Line;
             series2.Palette = ChartColorPalette.None;
-            series2.Color = color4;
+            series2.Color = colorReal;
             series2.BorderDashStyle = ChartDashStyle.Solid;
             series2.BorderWidth = 3;
             series2.LabelForeColor = Color.DimGray;
@@ -217,7 +217,7 @@ namespace MethodEditor
 
             series10.ChartType = SeriesChartType.Line;
             series10.Palette = ChartColorPalette.None;
-            series10.Color = color3;
+            series10.Color = colorOvershoot;
             series10.BorderDashStyle = ChartDashStyle.Solid;
             series10.BorderWidth = 2;
             series10.LabelForeColor = Color.DimGray;
@@ -230,7 +230,7 @@ namespace MethodEditor
 
             series11.ChartType = SeriesChartType.Line;
             series11.Palette = ChartColorPalette.None;
-            series11.Color = color3;
+            series11.Color = colorOvershoot;
             series11.BorderDashStyle = ChartDashStyle.Dash;
             series11.BorderWidth = 2;
             series11.LabelForeColor = Color.DimGray;
@@ -244,7 +244,7 @@ namespace MethodEditor
 
             series1.ChartType = SeriesChartType.Line;
             series1.Palette = ChartColorPalette.None;
-            series1.Color = color2;
+            series1.Color = colorLid;
             series1.BorderDashStyle = ChartDashStyle.Solid;
             series1.BorderWidth = 3;
             series1.LabelForeColor = Color.DimGray;
@@ -257,7 +257,7 @@ namespace MethodEditor
 
             series.ChartType = SeriesChartType.Line;
             series.Palette = ChartColorPalette.None;
-            series.Color = color2;
+            series.Color = colorLid;
             series.BorderDashStyle = ChartDashStyle.Dash;
             series.BorderWidth = 3;
             series.LabelForeColor = Color.DimGray;
@@ -316,8 +316,8 @@ namespace MethodEditor
 
         private void ControlChart_FullscreenClick(object sender, EventArgs e)
         {
-            fs.FormBorderStyle = FormBorderStyle.None;
-            fs.WindowState = FormWindowState.Maximized;
+            fullscreenForm.FormBorderStyle = FormBorderStyle.None;
+            fullscreenForm.WindowState = FormWindowState.Maximized;
 
             // Item 0 must stay the fullscreen entry. Its Checked state is what Esc uses to tell
             // whether the control is fullscreen.
@@ -332,8 +332,8 @@ namespace MethodEditor
 
             // A control has only one parent, so adding it here takes it out of the editor it was
             // hosted in.
-            fs.Controls.Add(this);
-            fs.Show();
+            fullscreenForm.Controls.Add(this);
+            fullscreenForm.Show();
 
             EnterFullscreen(this, null);
         }
@@ -363,8 +363,8 @@ namespace MethodEditor
 
             // Removing the control leaves it without a parent, and nothing in this class puts it
             // back.
-            fs.Controls.Remove(this);
-            fs.Hide();
+            fullscreenForm.Controls.Remove(this);
+            fullscreenForm.Hide();
 
             ExitFullscreen(this, null);
         }
@@ -383,7 +383,7 @@ namespace MethodEditor
         private void ChartMethods_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
             // Esc does nothing unless fullscreen is active.
-            if (e.KeyCode == Keys.Escape && cm.MenuItems[0].Checked)
+            if (e.KeyCode == Keys.Escape && contextMenu.MenuItems[0].Checked)
             {
                 Fullscreen_ExitClick(this, null);
             }
@@ -413,7 +413,7 @@ namespace MethodEditor
             // With editing off, any pending dragged point is dropped so MouseUp reports no move.
             if (!enableEdit)
             {
-                _dp = null;
+                _draggedPoint = null;
             }
 
             // Each new method starts from the default horizontal view, with every zoom level undone.
@@ -992,7 +992,7 @@ namespace MethodEditor
 
             // Fullscreen, zoom and copy act on chartMethods only, so the menu is attached only
             // while that chart is shown.
-            this.ContextMenu = this.cm;
+            this.ContextMenu = this.contextMenu;
         }
 
         public void ShowPreMethodChart()
@@ -1086,14 +1086,12 @@ namespace MethodEditor
             // With editing on, a point of the mount curve is picked up to be dragged.
             if (enableEdit && e.Button == MouseButtons.Left && result != null && result.Object is DataPoint && result.Series.Name == SERIES_V)
             {
-                _dp = (DataPoint)result.Object;
+                _draggedPoint = (DataPoint)result.Object;
             }
 
             if (result != null && result.Object != null && 
                 result.Object is LegendItem)
             {
-                LegendItem legendItem = (LegendItem)result.Object;
-
                 // A transparent colour marks a curve as hidden by the legend, and its legend
                 // marker follows the series colour. Clicking toggles between Transparent and the
                 // fixed colour, and the dashed _POST twin follows.
@@ -1101,23 +1099,23 @@ namespace MethodEditor
                 {
                     if (result.Series.Name == SERIES_LID)
                     {
-                        result.Series.Color = color2;
-                        (sender as Chart).Series[SERIES_LID_POST].Color = color2;
+                        result.Series.Color = colorLid;
+                        (sender as Chart).Series[SERIES_LID_POST].Color = colorLid;
                     }
                     else if (result.Series.Name == SERIES_V)
                     {
-                        result.Series.Color = color1;
-                        (sender as Chart).Series[SERIES_V_POST].Color = color1;
+                        result.Series.Color = colorMount;
+                        (sender as Chart).Series[SERIES_V_POST].Color = colorMount;
                     }
                     else if (result.Series.Name == SERIES_T)
                     {
-                        result.Series.Color = color4;
-                        (sender as Chart).Series[SERIES_T_POST].Color = color4;
+                        result.Series.Color = colorReal;
+                        (sender as Chart).Series[SERIES_T_POST].Color = colorReal;
                     }
                     else if (result.Series.Name == SERIES_OSR)
                     {
-                        result.Series.Color = color3;
-                        (sender as Chart).Series[SERIES_OSR_POST].Color = color3;
+                        result.Series.Color = colorOvershoot;
+                        (sender as Chart).Series[SERIES_OSR_POST].Color = colorOvershoot;
                     }
                     else
                     {
@@ -1155,25 +1153,25 @@ namespace MethodEditor
         private void ChartMethods_MouseMove(object sender, MouseEventArgs e)
         {
             // The picked-up point follows the mouse up and down; MouseUp reports it.
-            if (_dp != null && e.Button == MouseButtons.Left)
+            if (_draggedPoint != null && e.Button == MouseButtons.Left)
             {
-                _dp.YValues[0] = chartMethods.ChartAreas[0].AxisY.PixelPositionToValue(e.Y);
+                _draggedPoint.YValues[0] = chartMethods.ChartAreas[0].AxisY.PixelPositionToValue(e.Y);
                 chartMethods.Invalidate();
             }
         }
 
         /// <summary>
-        /// Reports a moved point at most once per press, because _dp is cleared after the event.
+        /// Reports a moved point at most once per press, because _draggedPoint is cleared after the event.
         /// </summary>
         private void ChartMethods_MouseUp(object sender, MouseEventArgs e)
         {
-            if (_dp != null)
+            if (_draggedPoint != null)
             {
-                DataPointMovedEventArgs args = new DataPointMovedEventArgs(_dp.CustomProperties, _dp.YValues[0]);
+                DataPointMovedEventArgs args = new DataPointMovedEventArgs(_draggedPoint.CustomProperties, _draggedPoint.YValues[0]);
 
                 DataPointMoved?.Invoke(this, args);
 
-                _dp = null;
+                _draggedPoint = null;
             }
         }
 
@@ -1184,21 +1182,19 @@ namespace MethodEditor
             if (result != null && result.Object != null && 
                 result.Object is LegendItem)
             {
-                LegendItem legendItem = (LegendItem)result.Object;
-
                 // Only the two solid pre-method series switch their dashed twin. Any other legend
                 // entry only has its label colour changed in this branch.
                 if (result.Series.Color == Color.Transparent)
                 {
                     if (result.Series.Name == SERIES_PRE_MOUNT)
                     {
-                        result.Series.Color = color1;
-                        (sender as Chart).Series[SERIES_PRE_MOUNT_POST].Color = color1;
+                        result.Series.Color = colorMount;
+                        (sender as Chart).Series[SERIES_PRE_MOUNT_POST].Color = colorMount;
                     }
                     else if (result.Series.Name == SERIES_PRE_LID)
                     {
-                        result.Series.Color = color2;
-                        (sender as Chart).Series[SERIES_PRE_LID_POST].Color = color2;
+                        result.Series.Color = colorLid;
+                        (sender as Chart).Series[SERIES_PRE_LID_POST].Color = colorLid;
                     }
 
                     result.Series.LabelForeColor = Color.DimGray;

@@ -25,12 +25,12 @@ namespace MethodEditor
         /// <summary>
         /// Current KeyPress filter on the grid's editing TextBox, kept so it can be detached.
         /// </summary>
-        private KeyPressEventHandler last;
+        private KeyPressEventHandler keyPressFilter;
         /// <summary>
         /// -1 means no insert is in progress.
         /// </summary>
         private int _insertRowIndex = -1;
-        private bool _isAlreadyInvoked = false;
+        private bool _isFlashing = false;
 
         protected const string NO = "Number";
         protected const string SLOPE = "Slope";
@@ -601,8 +601,8 @@ namespace MethodEditor
         void Dgv_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
             // The grid reuses one editing TextBox for its text cells, so the previous column's
-            // filter is removed before the current one is attached; last keeps it for that.
-            e.Control.KeyPress -= last;
+            // filter is removed before the current one is attached; keyPressFilter keeps it for that.
+            e.Control.KeyPress -= keyPressFilter;
             TextBox tb = e.Control as TextBox;
             if (tb != null)
             {
@@ -611,44 +611,44 @@ namespace MethodEditor
                     case SLOPE:
                         // One whole digit and up to two decimals with the current culture's
                         // separator: 2.55 passes, 12 does not.
-                        last = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,1}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,2})?$");
+                        keyPressFilter = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,1}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,2})?$");
                         break;
                     case PTEMP:
                         // Up to two whole digits and two decimals, so 0 to 99.99.
-                        last = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,2}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,2})?$");
+                        keyPressFilter = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,2}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,2})?$");
                         break;
                     case PTIME:
                         // Up to five whole digits and one decimal, so at most 99999.9.
-                        last = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,5}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,1})?$");
+                        keyPressFilter = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,5}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,1})?$");
                         break;
                     case OVSLOPE1:
-                        last = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,1}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,2})?$");
+                        keyPressFilter = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,1}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,2})?$");
                         break;
                     case OVTEMP:
-                        last = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,2}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,2})?$");
+                        keyPressFilter = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,2}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,2})?$");
                         break;
                     case OVTIME:
-                        last = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,5}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,1})?$");
+                        keyPressFilter = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,5}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,1})?$");
                         break;
                     case OVSLOPE2:
-                        last = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,1}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,2})?$");
+                        keyPressFilter = (sender2, e2) => DoubleColumn_KeyPress(sender2, e2, "^\\d{0,1}(?:\\" + CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator + "\\d{0,2})?$");
                         break;
                     case GOTO:
                         // Whole numbers from 0 to 100.
-                        last = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^(?:100|[1-9]?[0-9])$");
+                        keyPressFilter = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^(?:100|[1-9]?[0-9])$");
                         break;
                     case LOOP:
-                        last = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^(?:100|[1-9]?[0-9])$");
+                        keyPressFilter = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^(?:100|[1-9]?[0-9])$");
                         break;
                     case PID:
-                        last = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, " ^[1-9]$");
+                        keyPressFilter = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, " ^[1-9]$");
                         break;
                     case LID:
                         // One to three digits, 0 to 999.
-                        last = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^\\d{1,3}$");
+                        keyPressFilter = (sender2, e2) => IntegerColumn_KeyPress(sender2, e2, "^\\d{1,3}$");
                         break;
                 }
-                tb.KeyPress += last;
+                tb.KeyPress += keyPressFilter;
             }
         }
 
@@ -736,9 +736,9 @@ namespace MethodEditor
             {
                 // Only one uncommitted row may exist at a time; Insert does nothing while one is
                 // pending.
-                foreach (BindingStep invalids in bsStep)
+                foreach (BindingStep step in bsStep)
                 {
-                    if (!invalids.IsCommit())
+                    if (!step.IsCommit())
                         return;
                 }
                 // The empty step goes into the grid list only; core receives it once the row is
@@ -836,12 +836,12 @@ namespace MethodEditor
             // row.
             for (int i = 0; i < dgv.RowCount - 1; i++)
             {
-                DataGridViewComboBoxCell tb = (dgv.Rows[i].Cells["Pids"] as DataGridViewComboBoxCell);
-                BindingSource bs = (sender as BindingSource);
+                DataGridViewComboBoxCell cell = dgv.Rows[i].Cells["Pids"] as DataGridViewComboBoxCell;
+                BindingSource bs = sender as BindingSource;
                 // PIDNumber is 1-based, so a step with PIDNumber 3 shows list entry 2. The hidden
                 // PID cell must hold a boxed int from 1 to the list count, or the cast or the
                 // index throws.
-                tb.Value = ((PID_wrapper)(bs.List[(int)dgv.Rows[i].Cells[PID].Value - 1])).Value;
+                cell.Value = ((PID_wrapper)bs.List[(int)dgv.Rows[i].Cells[PID].Value - 1]).Value;
             }
 
         }
@@ -873,8 +873,7 @@ namespace MethodEditor
 
         private void DoubleColumn_KeyPress(object sender, KeyPressEventArgs e, string regex)
         {
-            // KeyChar 8 == BackSpace
-            if (e.KeyChar == 8)
+            if (e.KeyChar == (char)Keys.Back)
                 return;
 
             // Only digits, control characters and the culture's decimal separator get through.
@@ -905,8 +904,7 @@ namespace MethodEditor
 
         private void IntegerColumn_KeyPress(object sender, KeyPressEventArgs e, string regex)
         {
-            // KeyChar 8 == BackSpace
-            if (e.KeyChar == 8)
+            if (e.KeyChar == (char)Keys.Back)
                 return;
 
             // Same as DoubleColumn_KeyPress, but no decimal separator is accepted.
@@ -946,7 +944,7 @@ namespace MethodEditor
         {
             // While a flash is running, further rejected keys skip flashing instead of queuing
             // more.
-            if(_isAlreadyInvoked)
+            if(_isFlashing)
                 return;
 
             // A second rejected key that arrives before the flag is set finds the lock taken.
@@ -954,7 +952,7 @@ namespace MethodEditor
                 return;
             try
             {
-                _isAlreadyInvoked = true;
+                _isFlashing = true;
                 Color originalColor = textBox.BackColor;
                 // With interval 250 and 2 flashes the box is red for 125 ms and original for 125
                 // ms, twice, about 500 ms in all.
@@ -965,7 +963,7 @@ namespace MethodEditor
                     UpdateTextbox(textBox, originalColor);
                     Thread.Sleep(interval / 2);
                 }
-                _isAlreadyInvoked = false;
+                _isFlashing = false;
             }
             finally
             {

@@ -101,7 +101,7 @@ namespace MethodEditor
 		/// </summary>
 		public static void SetFluidQuantity(Fluid fluid)
         {
-			switch ((Fluid)fluid)
+			switch (fluid)
 			{
 				// Any value with no case below leaves whatever text was shown before. Call Clear
 				// first if the panel should go blank.

@@ -49,8 +49,8 @@ namespace MethodEditor
 
         private IContainer components;
         private GroupBox groupBox2;
-        private RadioButton radioButton2;
-        private RadioButton radioButton1;
+        private RadioButton radioButtonTwoStep;
+        private RadioButton radioButtonThreeStep;
         private GroupBox groupBox3;
         private TableLayoutPanel tableLayoutPanel1;
         private Label label6;
@@ -151,7 +151,7 @@ namespace MethodEditor
 
             // In 2-step mode, annealing and its duration stay null, and SetPcr reads that back as
             // 2-step.
-            if (radioButton1.Checked)
+            if (radioButtonThreeStep.Checked)
             {
                 pcr.annealing = numericUpDownA.Value.Round2();
                 pcr.annealingDuration = numericUpDownAD.Value.Round1();
@@ -242,17 +242,17 @@ namespace MethodEditor
             checkBoxFinalExtension.Checked = pcr.finalExtension != null;
             checkBoxCooling.Checked = pcr.cooling != null;
 
-            // Only radioButton1 has a CheckedChanged handler, so its state decides whether the
-            // annealing row is shown.
+            // Only radioButtonThreeStep has a CheckedChanged handler, so its state decides whether
+            // the annealing row is shown.
             if (pcr.annealing == null)
             {
-                radioButton1.Checked = false;
-                radioButton2.Checked = true;
+                radioButtonThreeStep.Checked = false;
+                radioButtonTwoStep.Checked = true;
             }
             else
             {
-                radioButton1.Checked = true;
-                radioButton2.Checked = false;
+                radioButtonThreeStep.Checked = true;
+                radioButtonTwoStep.Checked = false;
             }
 
             _skipValuesChanged = false;
@@ -412,9 +412,9 @@ namespace MethodEditor
         /// <summary>
         /// Toggle the visibility of all controls related to this radio button.
         /// </summary>
-        private void radioButton1_CheckedChanged(object sender, EventArgs e)
+        private void radioButtonThreeStep_CheckedChanged(object sender, EventArgs e)
         {
-            if (radioButton1.Checked)
+            if (radioButtonThreeStep.Checked)
             {
                 // enable 3 step stuff
                 for (int i = 0; i < tableLayoutPanel1.ColumnCount; i++)
@@ -773,8 +773,8 @@ namespace MethodEditor
             DataPoint dataPoint1 = new DataPoint(0D, 0D);
             DataPoint dataPoint2 = new DataPoint(0D, 0D);
             this.groupBox2 = new GroupBox();
-            this.radioButton2 = new RadioButton();
-            this.radioButton1 = new RadioButton();
+            this.radioButtonTwoStep = new RadioButton();
+            this.radioButtonThreeStep = new RadioButton();
             this.groupBox3 = new GroupBox();
             this.tableLayoutPanel1 = new TableLayoutPanel();
             this.label6 = new Label();
@@ -835,8 +835,8 @@ namespace MethodEditor
             // groupBox2
             // 
             this.groupBox2.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this.groupBox2.Controls.Add(this.radioButton2);
-            this.groupBox2.Controls.Add(this.radioButton1);
+            this.groupBox2.Controls.Add(this.radioButtonTwoStep);
+            this.groupBox2.Controls.Add(this.radioButtonThreeStep);
             this.groupBox2.Location = new Point(0, 0);
             this.groupBox2.Name = "groupBox2";
             this.groupBox2.Size = new Size(868, 73);
@@ -844,28 +844,28 @@ namespace MethodEditor
             this.groupBox2.TabStop = false;
             this.groupBox2.Text = "PCR Type Setup";
             // 
-            // radioButton2
+            // radioButtonTwoStep
             // 
-            this.radioButton2.AutoSize = true;
-            this.radioButton2.Location = new Point(195, 33);
-            this.radioButton2.Name = "radioButton2";
-            this.radioButton2.Size = new Size(81, 17);
-            this.radioButton2.TabIndex = 1;
-            this.radioButton2.Text = "2-Step PCR";
-            this.radioButton2.UseVisualStyleBackColor = true;
+            this.radioButtonTwoStep.AutoSize = true;
+            this.radioButtonTwoStep.Location = new Point(195, 33);
+            this.radioButtonTwoStep.Name = "radioButtonTwoStep";
+            this.radioButtonTwoStep.Size = new Size(81, 17);
+            this.radioButtonTwoStep.TabIndex = 1;
+            this.radioButtonTwoStep.Text = "2-Step PCR";
+            this.radioButtonTwoStep.UseVisualStyleBackColor = true;
             // 
-            // radioButton1
+            // radioButtonThreeStep
             // 
-            this.radioButton1.AutoSize = true;
-            this.radioButton1.Checked = true;
-            this.radioButton1.Location = new Point(25, 33);
-            this.radioButton1.Name = "radioButton1";
-            this.radioButton1.Size = new Size(81, 17);
-            this.radioButton1.TabIndex = 0;
-            this.radioButton1.TabStop = true;
-            this.radioButton1.Text = "3-Step PCR";
-            this.radioButton1.UseVisualStyleBackColor = true;
-            this.radioButton1.CheckedChanged += new EventHandler(this.radioButton1_CheckedChanged);
+            this.radioButtonThreeStep.AutoSize = true;
+            this.radioButtonThreeStep.Checked = true;
+            this.radioButtonThreeStep.Location = new Point(25, 33);
+            this.radioButtonThreeStep.Name = "radioButtonThreeStep";
+            this.radioButtonThreeStep.Size = new Size(81, 17);
+            this.radioButtonThreeStep.TabIndex = 0;
+            this.radioButtonThreeStep.TabStop = true;
+            this.radioButtonThreeStep.Text = "3-Step PCR";
+            this.radioButtonThreeStep.UseVisualStyleBackColor = true;
+            this.radioButtonThreeStep.CheckedChanged += new EventHandler(this.radioButtonThreeStep_CheckedChanged);
             // 
             // groupBox3
             // 

@@ -19,7 +19,7 @@ namespace MethodEditor
     {
         private readonly Core core;
         public string PathToMethodSetXML { get; private set; }
-        public string ExportedParamerSetXML { get; private set; }
+        public string ExportedParameterSetXML { get; private set; }
 
         private readonly String[] preMethods;
         private readonly String[] methods;
@@ -324,9 +324,7 @@ namespace MethodEditor
                 // converts the full string including the declaration.
                 doc.Root.Save(sw, SaveOptions.None);
 
-                string paramXml = this.core.ConvertToSiLAParameterSet(sw.ToString());
-
-                this.ExportedParamerSetXML = paramXml;
+                this.ExportedParameterSetXML = this.core.ConvertToSiLAParameterSet(sw.ToString());
                 sw.Dispose();
 
                 this.DialogResult = DialogResult.OK;
