@@ -13,10 +13,10 @@ namespace MECore
     /// </summary>
     public class Core
     {
-        private const double MAX_PLATEAU = 99;
-        private const double MIN_PLATEAU = 4;
-        private const byte MAX_LID = 115;
-        private const byte MIN_LID = 30;
+        internal const double MAX_PLATEAU = 99;
+        internal const double MIN_PLATEAU = 4;
+        internal const byte MAX_LID = 115;
+        internal const byte MIN_LID = 30;
         private const double START_BLOCK_TEMPERATURE = 25;
         private const byte START_LID_TEMPERATURE = 105;
 

@@ -1740,7 +1740,7 @@ namespace MECore.Methods
 		/// <returns></returns>
 		public IMethodMgmt DeepCopy(string newName)
 		{
-			Method mt;
+			Method copy;
 			Extension.Element("MaxHC").Value = MaxHeatingCoolingSlope.ToString();
 			// A plain export leaves the Ext block off; the copy needs it whatever ran before.
 			ExtensionSpecified = true;
@@ -1751,14 +1751,14 @@ namespace MECore.Methods
 					serializer.Serialize(xtw, this);
 					xtw.Flush();
 					s.Position = 0;
-					mt = (Method)serializer.Deserialize(s);
+					copy = (Method)serializer.Deserialize(s);
 				}
 			}
-			mt.EditorMode = EditorMode;
-			mt.MaxHeatingCoolingSlope = MaxHeatingCoolingSlope;
-			mt.Initialize(new Limits(Variant, FluidQuantity, 99, 4, 115, 30));
-			mt.Name = newName;
-			return mt;
+			copy.EditorMode = EditorMode;
+			copy.MaxHeatingCoolingSlope = MaxHeatingCoolingSlope;
+			copy.Initialize(new Limits(Variant, FluidQuantity, Core.MAX_PLATEAU, Core.MIN_PLATEAU, Core.MAX_LID, Core.MIN_LID));
+			copy.Name = newName;
+			return copy;
 		}
 
 		public void SetStepTag(byte idx, string value)

@@ -382,7 +382,7 @@ namespace MECore.Methods
 
                                     // Limits are attached only now; entries failing these limits
                                     // are not rejected here.
-                                    item.Initialize(new Limits(item.Variant, item.FluidQuantity, 99, 4, 115, 30));
+                                    item.Initialize(new Limits(item.Variant, item.FluidQuantity, Core.MAX_PLATEAU, Core.MIN_PLATEAU, Core.MAX_LID, Core.MIN_LID));
                                 };
 
             Parallel.ForEach(methodSet.Methods, checkAndInitialize);
@@ -416,7 +416,7 @@ namespace MECore.Methods
                     }
                 }
 
-                preMethod.Initialize(new PlateauLimits(99, 4), new LidLimits(115, 30));
+                preMethod.Initialize(new PlateauLimits(Core.MAX_PLATEAU, Core.MIN_PLATEAU), new LidLimits(Core.MAX_LID, Core.MIN_LID));
             }
 
             return methodSet;

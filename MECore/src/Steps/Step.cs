@@ -82,7 +82,7 @@ namespace MECore.Steps
             this.PrePlateau = prePlateau;
             this._goToNumber = goTo;
             this._loopNumber = loop;
-                PIDNumber = pidNumber;
+            PIDNumber = pidNumber;
             LidTemp = lidTemperature;
         }
 
