@@ -1015,7 +1015,7 @@ namespace MethodEditor
         /// A null argument leaves that group as it is. Hiding here uses Enabled and also drops the
         /// legend entry, separately from the legend click's transparent colour.
         /// </summary>
-        public void SetMethodSeries(bool? lid, bool? mount1, bool? mount2, bool? mount3)
+        public void SetMethodSeries(bool? lid, bool? mount, bool? target, bool? real)
         {
             if (lid != null)
             {
@@ -1025,43 +1025,43 @@ namespace MethodEditor
                 chartMethods.Series[SERIES_LID_POST].Enabled = lid.Value;
             }
 
-            if (mount1 != null)
+            if (mount != null)
             {
-                chartMethods.Series[SERIES_V].Enabled = mount1.Value;
-                chartMethods.Series[SERIES_V].IsVisibleInLegend = mount1.Value;
+                chartMethods.Series[SERIES_V].Enabled = mount.Value;
+                chartMethods.Series[SERIES_V].IsVisibleInLegend = mount.Value;
 
-                chartMethods.Series[SERIES_V_POST].Enabled = mount1.Value;
+                chartMethods.Series[SERIES_V_POST].Enabled = mount.Value;
             }
 
-            if (mount2 != null)
+            if (target != null)
             {
-                chartMethods.Series[SERIES_T].Enabled = mount2.Value;
-                chartMethods.Series[SERIES_T].IsVisibleInLegend = mount2.Value;
+                chartMethods.Series[SERIES_T].Enabled = target.Value;
+                chartMethods.Series[SERIES_T].IsVisibleInLegend = target.Value;
 
-                chartMethods.Series[SERIES_T_POST].Enabled = mount2.Value;
+                chartMethods.Series[SERIES_T_POST].Enabled = target.Value;
             }
 
-            if (mount3 != null)
+            if (real != null)
             {
-                chartMethods.Series[SERIES_OSR].Enabled = mount3.Value;
-                chartMethods.Series[SERIES_OSR].IsVisibleInLegend = mount3.Value;
+                chartMethods.Series[SERIES_OSR].Enabled = real.Value;
+                chartMethods.Series[SERIES_OSR].IsVisibleInLegend = real.Value;
 
-                chartMethods.Series[SERIES_OSR_POST].Enabled = mount3.Value;
+                chartMethods.Series[SERIES_OSR_POST].Enabled = real.Value;
             }
         }
 
         /// <summary>
         /// Reports only Enabled; a curve hidden by a legend click still reads true.
         /// </summary>
-        public void GetMethodSeries(out bool lid, out bool mount1, out bool mount2, out bool mount3)
+        public void GetMethodSeries(out bool lid, out bool mount, out bool target, out bool real)
         {
             lid = chartMethods.Series[SERIES_LID].Enabled;
-            mount1 = chartMethods.Series[SERIES_V].Enabled;
-            mount2 = chartMethods.Series[SERIES_T].Enabled;
-            mount3 = chartMethods.Series[SERIES_OSR].Enabled;
+            mount = chartMethods.Series[SERIES_V].Enabled;
+            target = chartMethods.Series[SERIES_T].Enabled;
+            real = chartMethods.Series[SERIES_OSR].Enabled;
         }
 
-        public void EnableMethodSeriesAnnotation(bool mount1, bool mount2, bool mount3)
+        public void EnableMethodSeriesAnnotation(bool mount, bool target, bool real)
         {
         }
 

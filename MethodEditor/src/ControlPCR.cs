@@ -100,9 +100,9 @@ namespace MethodEditor
             // setup some formatting
             tableLayoutPanel1.CellBorderStyle = TableLayoutPanelCellBorderStyle.None;
 
-            using (SolidBrush MyBrush = new SolidBrush(Color.Red))
+            using (SolidBrush brush = new SolidBrush(Color.Red))
             using (Graphics graphics = this.CreateGraphics())
-                graphics.FillRectangle(MyBrush, new Rectangle(0, 0, 200, 300));
+                graphics.FillRectangle(brush, new Rectangle(0, 0, 200, 300));
         }
 
         /// <summary>

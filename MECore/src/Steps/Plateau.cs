@@ -77,11 +77,11 @@ namespace MECore.Steps
                 {
                     throw new TemperatureException("Temperature out of specified range.");
                 }
-                initializeInvokeValueChanged(value, plateauTemperature);
+                SetAndNotify(value, plateauTemperature);
             }
         }
 
-        private void initializeInvokeValueChanged(Double value, double formerValue)
+        private void SetAndNotify(Double value, double formerValue)
         {
             plateauTemperature = value;
             if (skipOnNew)
